@@ -1,4 +1,3 @@
-using MireTec.Account;
 using MireTec.Common;
 using MireTec.DAL;
 using MireTec.Models;
