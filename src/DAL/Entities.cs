@@ -58,9 +58,6 @@ namespace MireTec.DAL
         public int? CreateBy { get; set; }
         public DateTime? DateUpdate { get; set; }
         public int? UpdateBy { get; set; }
-        public virtual Category Category { get; set; }
-        public virtual Customer Customer { get; set; }
-        public virtual ICollection<ProductImage> ProductImages { get; set; }
     }
 
     public partial class ProductType

@@ -1,7 +1,6 @@
 // Plain stand-in for the external sign-in services (Facebook/Google).
 // Microsoft.Web.WebPages.OAuth and DotNetOpenAuth.AspNet are not served here, so this
 // assembly only keeps the clients the site registers; it signs nobody in.
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using DotNetOpenAuth.AspNet;
@@ -35,8 +34,6 @@ namespace Microsoft.Web.WebPages.OAuth
 
         public static void RegisterFacebookClient(string appId, string appSecret, string displayName, IDictionary<string, object> extraData)
         {
-            if (string.IsNullOrEmpty(appId)) throw new ArgumentNullException(nameof(appId));
-            if (string.IsNullOrEmpty(appSecret)) throw new ArgumentNullException(nameof(appSecret));
             Register(new AuthenticationClientData(displayName ?? "Facebook", extraData));
         }
 

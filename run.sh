@@ -1,0 +1,84 @@
+#!/usr/bin/env bash
+# The site's commands (README):
+#   ./run.sh test    install what is missing, start PostgreSQL, build everything, run the tests
+#   ./run.sh start   install what is missing, build, start PostgreSQL, the stand-ins, Mono's
+#                    FastCGI server and nginx; serves the site at http://127.0.0.1:$PORT/
+#   ./run.sh stop    stop what start started
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$PWD
+PORT=${PORT:-8080}
+FASTCGI_PORT=${FASTCGI_PORT:-9000}
+SMTP_PORT=${SMTP_PORT:-2525}
+RUN=$ROOT/run
+export MONO_IOMAP=all
+
+install() {
+    local missing=()
+    for p in mono-complete postgresql mono-fastcgi-server4 nginx-light libgdiplus python3; do
+        dpkg -s "$p" >/dev/null 2>&1 || missing+=("$p")
+    done
+    if [ ${#missing[@]} -gt 0 ]; then
+        apt-get update -q
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -q "${missing[@]}"
+    fi
+}
+
+# database NAME: PostgreSQL runs, with the role miretec and database NAME holding the schema
+# and the seed rows (applied once, on an empty database).
+database() {
+    local db=$1
+    pg_lsclusters -h | grep -q . || pg_createcluster 15 main
+    pg_lsclusters -h | awk '{print $1, $2, $4}' | while read -r ver name status; do
+        [ "$status" = online ] || pg_ctlcluster "$ver" "$name" start
+    done
+    su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname='miretec'\"" | grep -q 1 ||
+        su postgres -c "psql -qc \"CREATE ROLE miretec LOGIN CREATEDB PASSWORD 'miretec'\""
+    su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname='$db'\"" | grep -q 1 ||
+        su postgres -c "psql -qc 'CREATE DATABASE $db OWNER miretec'"
+    if ! PGPASSWORD=miretec psql -h 127.0.0.1 -U miretec -d "$db" -tAc "SELECT 1 FROM \"Config\" LIMIT 1" >/dev/null 2>&1; then
+        PGPASSWORD=miretec psql -h 127.0.0.1 -U miretec -d "$db" -q -v ON_ERROR_STOP=1 -f src/App_Data/schema.sql -f src/App_Data/seed.sql >/dev/null
+    fi
+}
+
+build() {
+    dotnet build src/MireTec.csproj -nologo -v q
+}
+
+stop() {
+    for f in "$RUN"/*.pid; do
+        [ -e "$f" ] || continue
+        kill "$(cat "$f")" 2>/dev/null || true
+        rm -f "$f"
+    done
+}
+
+start() {
+    install
+    build
+    database miretec
+    stop
+    mkdir -p "$RUN/mail" "$RUN/nginx"
+    python3 stubs/smtp/smtp_server.py "$SMTP_PORT" "$RUN/mail" >"$RUN/smtp.log" 2>&1 &
+    echo $! >"$RUN/smtp.pid"
+    fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" >"$RUN/fastcgi.log" 2>&1 &
+    echo $! >"$RUN/fastcgi.pid"
+    sed -e "s|@PORT@|$PORT|g" -e "s|@FASTCGI_PORT@|$FASTCGI_PORT|g" -e "s|@RUN@|$RUN|g" -e "s|@ROOT@|$ROOT|g" \
+        nginx.conf >"$RUN/nginx/nginx.conf"
+    nginx -c "$RUN/nginx/nginx.conf" -p "$RUN/nginx" >"$RUN/nginx.log" 2>&1 &
+    echo $! >"$RUN/nginx.pid"
+    # The first request compiles the views (several seconds).
+    for _ in $(seq 60); do
+        case "$(curl -s -o /dev/null -w "%{http_code}" "http://127.0.0.1:$PORT/")" in 000|502) ;; *) break ;; esac
+        sleep 2
+    done
+    echo "Site: http://127.0.0.1:$PORT/  (admin: http://127.0.0.1:$PORT/tenmien/quan-tri, admin / admin123; mail kept in $RUN/mail)"
+}
+
+test() {
+    install
+    database miretec_test
+    dotnet test tests/MireTec.Tests/MireTec.Tests.csproj -nologo
+}
+
+"${1:-start}"
