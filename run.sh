@@ -10,7 +10,7 @@ ROOT=$PWD
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
 SMTP_PORT=${SMTP_PORT:-2525}
-RUN=$ROOT/run
+RUN=${RUN:-$ROOT/run}
 export MONO_IOMAP=all
 
 install() {
@@ -41,8 +41,9 @@ database() {
     fi
 }
 
+# One build at a time: several sites may run from this checkout.
 build() {
-    dotnet build src/MireTec.csproj -nologo -v q
+    flock /tmp/miretec-build.lock dotnet build src/MireTec.csproj -nologo -v q
 }
 
 stop() {
@@ -75,10 +76,14 @@ start() {
     echo "Site: http://127.0.0.1:$PORT/  (admin: http://127.0.0.1:$PORT/tenmien/quan-tri, admin / admin123; mail kept in $RUN/mail)"
 }
 
+# ./run.sh test [dotnet test options, e.g. --filter NAME]; one test run at a time.
 test() {
     install
     database miretec_test
-    dotnet test tests/MireTec.Tests/MireTec.Tests.csproj -nologo
+    flock /tmp/miretec-build.lock dotnet build tests/MireTec.Tests/MireTec.Tests.csproj -nologo -v q
+    flock /tmp/miretec-test.lock dotnet test tests/MireTec.Tests/MireTec.Tests.csproj -nologo --no-build "$@"
 }
 
-"${1:-start}"
+command=${1:-start}
+shift || true
+"$command" "$@"
