@@ -163,5 +163,34 @@ namespace MireTec.Tests
             Assert.Equal(3, result.Model);
             Assert.Equal("new", ((SliderPartner)result.ViewBag.AdsPopup).Title);
         }
+    
+        [Theory]
+        [InlineData("~/tenmien/quan-tri", "Login", "Index", "Admin")]
+        [InlineData("~/tenmien/quan-tri/Domain/Edit/5", "Domain", "Edit", "Admin")]
+        [InlineData("~/ten-mien-dep-ten-mien-com-1", "Domain", "DirectoryDomain", null)]
+        [InlineData("~/tin-rao-vat-nha-dat-5-2", "Ads", "Index", null)]
+        [InlineData("~/blog", "Tip", "Index", null)]
+        [InlineData("~/ten-mien/abc-com-7", "Domain", "Details", null)]
+        [InlineData("~/Home/Error", "Home", "Error", null)]
+        public void Routes_registered_at_start_send_each_address_to_its_controller(string url, string controller, string action, string area)
+        {
+            var context = new Moq.Mock<System.Web.HttpContextBase>();
+            context.Setup(c => c.Request.AppRelativeCurrentExecutionFilePath).Returns(url);
+            context.Setup(c => c.Request.PathInfo).Returns("");
+            var route = Site.Routes.GetRouteData(context.Object);
+            Assert.Equal(controller, route.Values["controller"]);
+            Assert.Equal(action, route.Values["action"]);
+            Assert.Equal(area, route.DataTokens["area"]);
+        }
+
+        [Fact]
+        public void SwitchView_keeps_the_chosen_view_and_returns_only_to_local_addresses()
+        {
+            var web = new Web();
+            var back = web.Setup(new MireTec.Controllers.ViewSwitcherController()).SwitchView(true, "/ten-mien-dep");
+            Assert.Equal("/ten-mien-dep", back.Url);
+            Assert.Contains("IEMobile", web.ResponseCookies[".ASPXBrowserOverride"].Value);
+            Assert.Equal("~/", web.Setup(new MireTec.Controllers.ViewSwitcherController()).SwitchView(false, "http://example.com/").Url);
+        }
     }
 }

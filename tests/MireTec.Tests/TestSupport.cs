@@ -123,6 +123,7 @@ namespace MireTec.Tests
         public readonly NameValueCollection Form = new NameValueCollection();
         public readonly NameValueCollection Query = new NameValueCollection();
         public readonly List<HttpPostedFileBase> Files = new List<HttpPostedFileBase>();
+        public readonly HttpCookieCollection ResponseCookies = new HttpCookieCollection();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "miretec-test-" + Guid.NewGuid().ToString("N"));
 
         private static readonly System.Reflection.FieldInfo configSystem = typeof(ConfigurationManager)
@@ -149,12 +150,14 @@ namespace MireTec.Tests
             request.Setup(r => r.AppRelativeCurrentExecutionFilePath).Returns("~/");
             request.Setup(r => r.Cookies).Returns(cookies);
             request.Setup(r => r.ServerVariables).Returns(new NameValueCollection());
+            request.Setup(r => r.Browser).Returns(new Mock<HttpBrowserCapabilitiesBase>().Object);
+            request.Setup(r => r.UserAgent).Returns("Mozilla/5.0");
             var files = new Mock<HttpFileCollectionBase>();
             files.Setup(f => f[It.IsAny<int>()]).Returns((int i) => Files[i]);
             files.Setup(f => f.Count).Returns(() => Files.Count);
             request.Setup(r => r.Files).Returns(files.Object);
             var response = new Mock<HttpResponseBase>();
-            response.Setup(r => r.Cookies).Returns(new HttpCookieCollection());
+            response.Setup(r => r.Cookies).Returns(ResponseCookies);
             response.Setup(r => r.ApplyAppPathModifier(It.IsAny<string>())).Returns((string s) => s);
             var server = new Mock<HttpServerUtilityBase>();
             server.Setup(s => s.MapPath(It.IsAny<string>())).Returns((string p) =>
