@@ -144,7 +144,7 @@ namespace MireTec.Controllers
 
         public PartialViewResult MostViewedDomain()
         {
-            return PartialView();
+            return PartialView(unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type).OrderByDescending(a => a.Viewer).Take(10));
         }
 
         #region Đăng bán tên miền
