@@ -462,11 +462,11 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 // Each image is stored as an original plus thumb and medium copies, and all three
                 // files are deleted.
-                var filePath = Server.MapPath("~/Images/Interface/" + productId + "/" + productImage.Image);
+                var filePath = Server.MapPath("~/Images/interface/" + productId + "/" + productImage.Image);
                 Command.DeleteFile(filePath);
-                filePath = Server.MapPath("~/Images/Interface/" + productId + "/thumb/" + productImage.Image);
+                filePath = Server.MapPath("~/Images/interface/" + productId + "/thumb/" + productImage.Image);
                 Command.DeleteFile(filePath);
-                filePath = Server.MapPath("~/Images/Interface/" + productId + "/medium/" + productImage.Image);
+                filePath = Server.MapPath("~/Images/interface/" + productId + "/medium/" + productImage.Image);
                 Command.DeleteFile(filePath);
             }
             // The image rows are deleted only after their files have been removed.
