@@ -48,6 +48,12 @@ namespace MireTec.Areas.Admin.Controllers
         [ValidateInput(false)]
         public ActionResult Create(News news, IEnumerable<HttpPostedFileBase> files)
         {
+            news.Active = true;
+            news.DateCreate = DateTime.Now;
+            news.DateUpdate = DateTime.Now;
+            // Saved first: the attached file's folder is named by the new Id, as Edit and Delete read it.
+            unitOfWork.NewsRepository.InsertNews(news);
+            unitOfWork.NewsRepository.Save();
             if (files != null)
             {
                 try
@@ -78,10 +84,6 @@ namespace MireTec.Areas.Admin.Controllers
                 }
             }
 
-            news.Active = true;
-            news.DateCreate = DateTime.Now;
-            news.DateUpdate = DateTime.Now;
-            unitOfWork.NewsRepository.InsertNews(news);
             unitOfWork.NewsRepository.Save();
             return RedirectToAction("Index");
         }
@@ -110,7 +112,7 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         var imageName = Command.GetNameImage(file);
                         var imageRoot = Server.MapPath("~/Images/news/");
-                        Command.DeleteFile(string.Format("{0}\\{1}", imageRoot, Path.GetFileName(news.Image)));
+                        Command.DeleteImage(imageRoot, Path.GetFileName(news.Image));
                         Command.SaveImage(imageRoot, imageName, file, "news");
                         news.Image = imageName;
                     }
@@ -119,7 +121,7 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         var attachedName = Path.GetFileName(file.FileName);
                         var attachedRoot = Server.MapPath("~/Files/news/" + news.Id);
-                        Command.DeleteFile(string.Format("{0}\\{1}", attachedRoot, Path.GetFileName(news.AttachedFile)));
+                        Command.DeleteFile(string.Format("{0}/{1}", attachedRoot, Path.GetFileName(news.AttachedFile)));
                         Command.SaveFile(attachedRoot, attachedName, file);
                         news.AttachedFile = attachedName;
                     }
@@ -173,13 +175,13 @@ namespace MireTec.Areas.Admin.Controllers
                 return HttpNotFound();
             }
             var imageName = Path.GetFileName(n.Image);
-            var path = Server.MapPath("~/Images/news/" + n.Id + "/" + imageName);
+            var path = Server.MapPath("~/Images/news/" + imageName);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/" + "thumb/" + imageName);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/" + "medium/" + imageName);
             Command.DeleteFile(path);
-            path = Server.MapPath("~/files/news/" + n.Id + "/" + Path.GetFileName(n.AttachedFile));
+            path = Server.MapPath("~/Files/news/" + n.Id + "/" + Path.GetFileName(n.AttachedFile));
             Command.DeleteFile(path);
             unitOfWork.NewsRepository.DeleteNews(id);
             unitOfWork.NewsRepository.Save();
