@@ -280,9 +280,9 @@ namespace MireTec.Areas.Admin.Controllers
         {
             ProductImage img = unitOfWork.ProductImageRepository.GetProductImageByID(id);
 
-            var dirImgDetail = Server.MapPath("~/Images/Product/" + img.IdProduct + "/" + img.Image);
-            var dirImgThumb = Server.MapPath("~/Images/Product/" + img.IdProduct + "/thumb/" + img.Image);
-            var dirImgMedium = Server.MapPath("~/Images/Product/" + img.IdProduct + "/medium/" + img.Image);
+            var dirImgDetail = Server.MapPath("~/Images/product/" + img.IdProduct + "/" + img.Image);
+            var dirImgThumb = Server.MapPath("~/Images/product/" + img.IdProduct + "/thumb/" + img.Image);
+            var dirImgMedium = Server.MapPath("~/Images/product/" + img.IdProduct + "/medium/" + img.Image);
             Command.DeleteFile(dirImgDetail);
             Command.DeleteFile(dirImgThumb);
             Command.DeleteFile(dirImgMedium);
@@ -298,13 +298,13 @@ namespace MireTec.Areas.Admin.Controllers
 
             foreach (var img in imgs)
             {
-                var dirImgDetail = Server.MapPath("~/Images/Product/" + img.IdProduct + "/" + img.Image);
+                var dirImgDetail = Server.MapPath("~/Images/product/" + img.IdProduct + "/" + img.Image);
                 Command.DeleteFile(dirImgDetail);
 
-                var dirImgThumb = Server.MapPath("~/Images/Product/" + img.IdProduct + "/thumb/" + img.Image);
+                var dirImgThumb = Server.MapPath("~/Images/product/" + img.IdProduct + "/thumb/" + img.Image);
                 Command.DeleteFile(dirImgThumb);
 
-                var dirImgMedium = Server.MapPath("~/Images/Product/" + img.IdProduct + "/medium/" + img.Image);
+                var dirImgMedium = Server.MapPath("~/Images/product/" + img.IdProduct + "/medium/" + img.Image);
                 Command.DeleteFile(dirImgMedium);
             }
 
