@@ -10,6 +10,7 @@ ROOT=$PWD
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
 SMTP_PORT=${SMTP_PORT:-2525}
+RANK_PORT=${RANK_PORT:-2580}
 RUN=${RUN:-$ROOT/run}
 export MONO_IOMAP=all
 
@@ -59,9 +60,16 @@ start() {
     build
     database miretec
     stop
-    mkdir -p "$RUN/mail" "$RUN/nginx"
+    # Mono compiles the views under TMPDIR: each running site keeps its own.
+    mkdir -p "$RUN/mail" "$RUN/nginx" "$RUN/tmp"
+    export TMPDIR=$RUN/tmp
     python3 stubs/smtp/smtp_server.py "$SMTP_PORT" "$RUN/mail" >"$RUN/smtp.log" 2>&1 &
     echo $! >"$RUN/smtp.pid"
+    # The rank stand-in, with the site's rank service addresses pointed at it (src/rank.config).
+    python3 stubs/rank/rank_server.py "$RANK_PORT" >"$RUN/rank.log" 2>&1 &
+    echo $! >"$RUN/rank.pid"
+    printf '<appSettings>\n  <add key="GoogleRankAddress" value="http://127.0.0.1:%s" />\n  <add key="AlexaRankAddress" value="http://127.0.0.1:%s" />\n</appSettings>\n' \
+        "$RANK_PORT" "$RANK_PORT" >src/rank.config
     fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:"$FASTCGI_PORT" >"$RUN/fastcgi.log" 2>&1 &
     echo $! >"$RUN/fastcgi.pid"
     sed -e "s|@PORT@|$PORT|g" -e "s|@FASTCGI_PORT@|$FASTCGI_PORT|g" -e "s|@RUN@|$RUN|g" -e "s|@ROOT@|$ROOT|g" \

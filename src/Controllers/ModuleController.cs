@@ -151,7 +151,7 @@ namespace MireTec.Controllers
         {
             int rankA = GetAlexaRank(domain);
 
-            return View(rankA.ToString());
+            return View(rankA);
         }
 
         private int GetAlexaRank(string domain)
@@ -161,7 +161,7 @@ namespace MireTec.Controllers
             try
             {
 
-                var url = string.Format(@"http://data.alexa.com/data?cli=10&dat=snbamz&url={0}", domain);
+                var url = string.Format(System.Configuration.ConfigurationManager.AppSettings["AlexaRankAddress"] + "/data?cli=10&dat=snbamz&url={0}", domain);
                 XDocument doc = XDocument.Load(url);
 
                 var popularityText = doc.Descendants("POPULARITY")
@@ -197,10 +197,11 @@ namespace MireTec.Controllers
 
             try
             {
-                url = string.Format("http://toolbarqueries.google.com/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
+                url = string.Format(System.Configuration.ConfigurationManager.AppSettings["GoogleRankAddress"] + "/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
                 var req = WebRequest.Create(url);
                 var reader = new System.IO.StreamReader(req.GetResponse().GetResponseStream());
                 var data = reader.ReadToEnd();
+                reader.Close();
                 // A reply of the form "Rank_1:1:5" splits into three tokens and yields 5; any
                 // other shape leaves rank at -1.
                 var tokens = data.Split(':');

@@ -149,7 +149,7 @@ namespace MireTec.Controllers
             {
                 // Any failure to fetch or parse the response, including a missing node or
                 // attribute, is reported as -1 by the catch below rather than thrown.
-                string url = string.Format("http://data.alexa.com/data?cli=10&dat=snbamz&url={0}", domain);
+                string url = string.Format(System.Configuration.ConfigurationManager.AppSettings["AlexaRankAddress"] + "/data?cli=10&dat=snbamz&url={0}", domain);
 
                 var xml = XDocument.Load(url);
 
@@ -188,13 +188,14 @@ namespace MireTec.Controllers
                 // The checksum is computed on the raw domain, while the q parameter carries the
                 // encoded form; both must describe the same input or the service rejects the
                 // query.
-                url = string.Format("http://toolbarqueries.google.com/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
+                url = string.Format(System.Configuration.ConfigurationManager.AppSettings["GoogleRankAddress"] + "/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
 
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
 
                 StreamReader responseReader = new StreamReader(request.GetResponse().GetResponseStream());
 
                 string response = responseReader.ReadToEnd();
+                responseReader.Close();
                 // A rank reply is expected to have exactly three colon-separated fields with the
                 // rank last; any other shape leaves Rank at -1.
                 string[] pieces = response.Split(':');

@@ -697,7 +697,7 @@ namespace MireTec.Areas.Admin.Controllers
             int alexarank = 0;
             try
             {
-                string url = string.Format("http://data.alexa.com/data?cli=10&dat=snbamz&url={0}", domain);
+                string url = string.Format(System.Configuration.ConfigurationManager.AppSettings["AlexaRankAddress"] + "/data?cli=10&dat=snbamz&url={0}", domain);
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit };
                 XDocument xEle;
                 using (var reader = XmlReader.Create(url, settings))
@@ -731,13 +731,14 @@ namespace MireTec.Areas.Admin.Controllers
             try
             {
                 url = string.Format(
-                    "http://toolbarqueries.google.com/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}",
+                    System.Configuration.ConfigurationManager.AppSettings["GoogleRankAddress"] + "/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}",
                     ComputeHash(url), UrlEncode(url));
 
                 var webRequest = (HttpWebRequest) WebRequest.Create(url);
 
                 var sr = new System.IO.StreamReader(webRequest.GetResponse().GetResponseStream());
                 string resultXml = sr.ReadToEnd();
+                sr.Close();
                 string[] splitHalf = resultXml.Split(':');
 
                 if (splitHalf.Length == 3)
