@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Drawing;
 using System.IO;
@@ -115,7 +116,8 @@ namespace MireTec.Common
         // a copy without a row keeps the upload's size.
         public static void SaveImage(string path, string name, HttpPostedFileBase file, string module)
         {
-            var sizes = new UnitOfWork().ImageConfigRepository.GetImageConfigs().Where(c => c.Module == module).ToList();
+            List<ImageConfig> sizes;
+            using (var unitOfWork = new UnitOfWork()) sizes = unitOfWork.ImageConfigRepository.GetImageConfigs().Where(c => c.Module == module).ToList();
             using (var image = Image.FromStream(file.InputStream))
             {
                 foreach (var copy in new[] { new[] { "", "large" }, new[] { "thumb", "thumb" }, new[] { "medium", "medium" } })
