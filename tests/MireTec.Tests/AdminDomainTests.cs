@@ -19,10 +19,6 @@ namespace MireTec.Tests
     [Collection("Site")]
     public class AdminDomainTests
     {
-        // A 1x1 PNG.
-        private static readonly byte[] Png = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
-
         private readonly Web web = new Web();
 
         public AdminDomainTests()
@@ -33,12 +29,6 @@ namespace MireTec.Tests
 
         private DomainController Domains() { return web.Setup(new DomainController()); }
         private ProductController Products() { return web.Setup(new ProductController()); }
-
-        private static int Add(int type, string name, int category = 1, int? createBy = 1, int? customer = null)
-        {
-            return Convert.ToInt32(Site.Sql("INSERT INTO \"Product\" (\"Name\", \"DomainName\", \"Type\", \"IdCategory\", \"CreateBy\", \"IdCustomer\", \"Active\") " +
-                "VALUES (@p0, @p0, @p1, @p2, @p3, @p4, true) RETURNING \"Id\"", name, type, category, createBy, customer));
-        }
 
         private static int Stock(string name, int type, int minute = 0, string expired = null, int? week = null)
         {
@@ -65,7 +55,7 @@ namespace MireTec.Tests
         private FakeFile Upload(string name)
         {
             web.Files.Clear();
-            web.Files.Add(new FakeFile(name, Png));
+            web.Files.Add(new FakeFile(name, Site.Png));
             return (FakeFile)web.Files[0];
         }
 
@@ -125,9 +115,9 @@ namespace MireTec.Tests
         [Fact]
         public void Product_images_are_uploaded_made_avatar_and_deleted_with_their_files_and_the_product_delete_is_soft()
         {
-            var id = Add(4, "h8a-gao");
-            web.Files.Add(new FakeFile("a.png", Png));
-            web.Files.Add(new FakeFile("b.png", Png));
+            var id = Site.AddProduct(4, "h8a-gao");
+            web.Files.Add(new FakeFile("a.png", Site.Png));
+            web.Files.Add(new FakeFile("b.png", Site.Png));
             Assert.Equal(true, Json(Products().Upload(id, web.Files)));
             var images = Images(id);
             Assert.Equal(2, images.Count);
@@ -181,10 +171,10 @@ namespace MireTec.Tests
         [Fact]
         public void Domain_list_filters_by_category_and_fee_type()
         {
-            var top = Add(1, "h8a-top.com");
-            var vip = Add(1, "h8a-vip.com");
-            var hot = Add(1, "h8a-hot.com", 2);
-            Add(3, "h8a-web.com");
+            var top = Site.AddProduct(1, "h8a-top.com");
+            var vip = Site.AddProduct(1, "h8a-vip.com");
+            var hot = Site.AddProduct(1, "h8a-hot.com", 2);
+            Site.AddProduct(3, "h8a-web.com");
             Site.Sql("UPDATE \"Product\" SET \"TopType\" = \"Id\" = @p0, \"IsVip\" = \"Id\" = @p1, \"IsHot\" = true", top, vip);
             Site.Sql("UPDATE \"Product\" SET \"IsHot\" = false WHERE \"Id\" <> @p0", hot);
             Assert.Equal(new[] { top, vip, hot }, Ids(Domains().Index(-1, 0)));
@@ -200,20 +190,20 @@ namespace MireTec.Tests
         [Fact]
         public void A_post_by_a_customer_or_another_user_is_new_until_seen()
         {
-            Add(1, "h8a-mine.com");
-            Add(3, "h8a-web.com", createBy: null, customer: 5);
+            Site.AddProduct(1, "h8a-mine.com");
+            Site.AddProduct(3, "h8a-web.com", createBy: null, customer: 5);
             Assert.False(CheckNew());
-            var customer = Add(1, "h8a-c.com", createBy: null, customer: 5);
+            var customer = Site.AddProduct(1, "h8a-c.com", createBy: null, customer: 5);
             Assert.True(CheckNew());
             Domains().Details(customer);
             Assert.True(Row(customer).IsView);
             Assert.False(CheckNew());
-            var staff = Add(1, "h8a-s.com", createBy: 2);
+            var staff = Site.AddProduct(1, "h8a-s.com", createBy: 2);
             Assert.True(CheckNew());
             Domains().Edit(staff);
             Assert.False(CheckNew());
 
-            var other = Add(1, "h8a-o.com", createBy: 2);
+            var other = Site.AddProduct(1, "h8a-o.com", createBy: 2);
             var answer = (AlertModel)Json(Domains().IsView(true));
             Assert.True(answer.result);
             Assert.Equal("<label class='label label-success'>Đã xem</label>", answer.html);
@@ -224,7 +214,7 @@ namespace MireTec.Tests
         [Fact]
         public void A_malformed_or_taken_name_and_a_zero_price_are_refused_and_store_nothing()
         {
-            Add(1, "h8a-taken.com");
+            Site.AddProduct(1, "h8a-taken.com");
             Func<string, string, ActionResult> create = (name, price) => Domains().Create(Form("DomainName", name, "Name", "n", "AuctionPrice", price,
                 "Category", 1, "RegisterDate", "", "ExpiredDate", "", "ExpiredDate1", ""), null);
             var bad = create("<b>h8a.com", "100");
@@ -236,7 +226,7 @@ namespace MireTec.Tests
             Assert.Equal(1, Count("Product"));
 
             // The edit refuses the same, and saves nothing.
-            var id = Add(1, "h8a-edit.com");
+            var id = Site.AddProduct(1, "h8a-edit.com");
             Func<string, string, string> edit = (name, price) =>
             {
                 var ctl = Domains();
@@ -282,7 +272,7 @@ namespace MireTec.Tests
         [Fact]
         public void Toggles_answer_the_new_class_and_sort_and_placement_dates_are_stored()
         {
-            var id = Add(1, "h8a-t.com");
+            var id = Site.AddProduct(1, "h8a-t.com");
             Assert.Equal("TopType btn btn-info btn-circle", Json(Domains().TopType(id)));
             Assert.Equal("TopType btn btn-default btn-circle", Json(Domains().TopType(id)));
             Assert.Equal("IsVip btn btn-danger btn-circle", Json(Domains().IsVip(id)));
@@ -386,7 +376,7 @@ namespace MireTec.Tests
             foreach (var f in new[] { "", "thumb", "medium" })
             {
                 Directory.CreateDirectory(Path.Combine(folder, f));
-                File.WriteAllBytes(Path.Combine(folder, f, "e.png"), Png);
+                File.WriteAllBytes(Path.Combine(folder, f, "e.png"), Site.Png);
             }
             Assert.Equal(true, Json(Domains().DeleteDomainImage(e)));
             Assert.Null(Entry(e));
@@ -397,8 +387,8 @@ namespace MireTec.Tests
         [Fact]
         public void The_offers_on_one_domain_are_listed_for_its_details_page()
         {
-            var id = Add(1, "h8a-x.com");
-            var other = Add(1, "h8a-y.com");
+            var id = Site.AddProduct(1, "h8a-x.com");
+            var other = Site.AddProduct(1, "h8a-y.com");
             Site.Sql("INSERT INTO \"Customer\" (\"Id\", \"Name\") VALUES (1, 'An <b>'), (2, 'Binh')");
             Site.Sql("INSERT INTO \"OrderDomainList\" (\"IdProduct\", \"IdCustomer\", \"RegOrder\", \"OrderPrice\") VALUES " +
                 "(@p0, 1, '2026-12-01', 950000), (@p0, 2, '2026-12-05', 1200000), (@p1, 2, '2026-12-06', 5)", id, other);

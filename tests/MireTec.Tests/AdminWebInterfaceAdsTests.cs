@@ -17,22 +17,12 @@ namespace MireTec.Tests
     [Collection("Site")]
     public class AdminWebInterfaceAdsTests
     {
-        // A 1x1 PNG.
-        private static readonly byte[] Png = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
-
         private readonly Web web = new Web();
 
         public AdminWebInterfaceAdsTests()
         {
             Site.ResetDatabase();
             web.Session["User"] = new UserModel { Id = 1, Username = "admin", RoleId = 1 };
-        }
-
-        private static int Add(int type, string name, int category = 1, int? createBy = 1, int? customer = null)
-        {
-            return Convert.ToInt32(Site.Sql("INSERT INTO \"Product\" (\"Name\", \"DomainName\", \"Type\", \"IdCategory\", \"CreateBy\", \"IdCustomer\", \"Active\") " +
-                "VALUES (@p0, @p0, @p1, @p2, @p3, @p4, true) RETURNING \"Id\"", name, type, category, createBy, customer));
         }
 
         private static int IdOf(string name)
@@ -55,7 +45,7 @@ namespace MireTec.Tests
         private FakeFile Upload(string name)
         {
             web.Files.Clear();
-            var file = new FakeFile(name, Png);
+            var file = new FakeFile(name, Site.Png);
             web.Files.Add(file);
             return file;
         }
@@ -117,9 +107,9 @@ namespace MireTec.Tests
         [Fact]
         public void Website_Create_and_Edit_refuse_a_malformed_or_taken_name_and_a_zero_price()
         {
-            Add(3, "taken.com");
-            Add(1, "free.com");
-            int mine = Add(3, "mine.com");
+            Site.AddProduct(3, "taken.com");
+            Site.AddProduct(1, "free.com");
+            int mine = Site.AddProduct(3, "mine.com");
             Func<string, string, ActionResult> create = (name, price) => web.Setup(new WebsiteController()).Create(Form("DomainName", name, "Name", "n",
                 "Category", "1", "SourceType", "1", "AuctionPrice", price, "BackLink", "0", "BounceRate", "0", "Summary", "", "Description", ""), Upload("a.png"));
             Func<ActionResult, object> error = r => ((ViewResult)r).TempData["error"];
@@ -193,7 +183,7 @@ namespace MireTec.Tests
         {
             foreach (var type in new[] { 3, 2, 4 })
             {
-                int plain = Add(type, "plain" + type), top = Add(type, "top" + type), vip = Add(type, "vip" + type), hot = Add(type, "hot" + type, 2);
+                int plain = Site.AddProduct(type, "plain" + type), top = Site.AddProduct(type, "top" + type), vip = Site.AddProduct(type, "vip" + type), hot = Site.AddProduct(type, "hot" + type, 2);
                 Site.Sql("UPDATE \"Product\" SET \"TopType\" = \"Name\" LIKE 'top%', \"IsVip\" = \"Name\" LIKE 'vip%', \"IsHot\" = \"Name\" LIKE 'hot%'");
                 Func<int, int, int[]> ids = (cateId, fee) => List(type == 3 ? web.Setup(new WebsiteController()).Index(cateId, fee)
                     : type == 2 ? web.Setup(new InterfaceController()).Index(cateId, fee) : web.Setup(new AdsController()).Index(cateId, fee)).Select(x => x.Id).ToArray();
@@ -212,8 +202,8 @@ namespace MireTec.Tests
         public void New_mark_shows_customer_and_staff_posts_until_seen()
         {
             // Web sites and interfaces are seen by opening Details or Edit; ads only by IsView.
-            int web1 = Add(3, "c.com", customer: 5), web2 = Add(3, "s.com", createBy: 2), mine = Add(3, "m.com");
-            int face = Add(2, "gd", createBy: null), ad = Add(4, "ad", createBy: 3), otherType = Add(1, "d.com", customer: 5);
+            int web1 = Site.AddProduct(3, "c.com", customer: 5), web2 = Site.AddProduct(3, "s.com", createBy: 2), mine = Site.AddProduct(3, "m.com");
+            int face = Site.AddProduct(2, "gd", createBy: null), ad = Site.AddProduct(4, "ad", createBy: 3), otherType = Site.AddProduct(1, "d.com", customer: 5);
             Func<ActionResult, bool> isNew = r => (bool)((ViewResult)r).ViewBag.CheckNew;
             Assert.True(isNew(web.Setup(new WebsiteController()).Index()));
             Assert.True(isNew(web.Setup(new InterfaceController()).Index()));
@@ -244,7 +234,7 @@ namespace MireTec.Tests
         [Fact]
         public void Toggles_sort_and_placement_dates_answer_for_the_page_script()
         {
-            int w = Add(3, "w.com"), i = Add(2, "gd"), a = Add(4, "ad");
+            int w = Site.AddProduct(3, "w.com"), i = Site.AddProduct(2, "gd"), a = Site.AddProduct(4, "ad");
             Site.Sql("UPDATE \"Product\" SET \"Active\" = NULL");
             var expected = new[] { "TopType btn btn-info btn-circle", "IsVip btn btn-danger btn-circle", "IsHot btn btn-warning btn-circle", "status btn btn-success btn-circle" };
             var controllers = new Func<dynamic>[] { () => web.Setup(new WebsiteController()), () => web.Setup(new InterfaceController()), () => web.Setup(new AdsController()) };
@@ -283,7 +273,7 @@ namespace MireTec.Tests
         [Fact]
         public void AjaxHandlerOrder_searches_sorts_and_pages_the_offers_of_one_site()
         {
-            int site = Add(3, "w.com"), other = Add(3, "x.com");
+            int site = Site.AddProduct(3, "w.com"), other = Site.AddProduct(3, "x.com");
             Site.Sql("INSERT INTO \"Customer\" (\"Id\", \"Name\") VALUES (1, 'an'), (2, 'binh')");
             Site.Sql("INSERT INTO \"OrderDomainList\" (\"IdProduct\", \"IdCustomer\", \"RegOrder\", \"OrderPrice\") VALUES " +
                 "(@p0, 1, '2027-01-03', 3000), (@p0, 2, '2027-01-01', 1500), (@p0, 1, '2027-01-02', 2000), (@p1, 2, '2027-01-04', 9000)", site, other);

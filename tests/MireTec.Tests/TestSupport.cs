@@ -53,6 +53,17 @@ namespace MireTec.Tests
             }
         }
 
+        // A 1x1 PNG.
+        public static readonly byte[] Png = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
+
+        // Stores an active product (its domain name is its name) and answers its Id.
+        public static int AddProduct(int type, string name, int category = 1, int? createBy = 1, int? customer = null)
+        {
+            return Convert.ToInt32(Sql("INSERT INTO \"Product\" (\"Name\", \"DomainName\", \"Type\", \"IdCategory\", \"CreateBy\", \"IdCustomer\", \"Active\") " +
+                "VALUES (@p0, @p0, @p1, @p2, @p3, @p4, true) RETURNING \"Id\"", name, type, category, createBy, customer));
+        }
+
         public static RouteCollection Routes
         {
             get
