@@ -59,6 +59,9 @@ start() {
     install
     build
     database miretec
+    # The site's mail setting (Config "Server") points at the SMTP stand-in's port.
+    echo "UPDATE \"Config\" SET \"Value\" = :'server' WHERE \"Id\" = 'Server'" |
+        PGPASSWORD=miretec psql -h 127.0.0.1 -U miretec -d miretec -q -v ON_ERROR_STOP=1 -v server="127.0.0.1:$SMTP_PORT"
     stop
     # Mono compiles the views under TMPDIR: each running site keeps its own.
     mkdir -p "$RUN/mail" "$RUN/nginx" "$RUN/tmp"

@@ -195,7 +195,7 @@ CREATE TABLE "SliderPartner" (
     "Image" text,
     "Link" text,
     "Position" integer,
-    "Type" integer,
+    "Type" integer DEFAULT 2,
     "Active" boolean,
     "DatePost" timestamp,
     "DateExpire" timestamp,

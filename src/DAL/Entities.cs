@@ -211,6 +211,7 @@ namespace MireTec.DAL
         public int? IdParent { get; set; }
         public int? Sort { get; set; }
         public bool? Active { get; set; }
+        public virtual ICollection<NewsCategory> Children { get; set; }
     }
 
     public partial class SliderPartner

@@ -39,7 +39,10 @@ namespace MireTec.DAL
         {
             modelBuilder.Entity<Module>().Property(m => m.Id).ValueGeneratedNever();
             modelBuilder.Entity<Product>().Property(p => p.IsDeleted).HasDefaultValue(false);
+            // A new advert is of Type 2, the type that Module/MainAds shows.
+            modelBuilder.Entity<SliderPartner>().Property(s => s.Type).HasDefaultValue(2);
             modelBuilder.Entity<News>().HasOne(n => n.NewsCategory).WithMany().HasForeignKey(n => n.IdCategory);
+            modelBuilder.Entity<NewsCategory>().HasMany(c => c.Children).WithOne().HasForeignKey(c => c.IdParent);
             modelBuilder.Entity<ProductType>().HasMany(t => t.Products).WithOne().HasForeignKey(p => p.Type);
             modelBuilder.Entity<Customer>().HasMany(c => c.Products).WithOne().HasForeignKey(p => p.IdCustomer);
             modelBuilder.Entity<OrderDomainList>().HasOne(o => o.Customer).WithMany().HasForeignKey(o => o.IdCustomer);

@@ -190,7 +190,7 @@ namespace MireTec.DAL
     public class NewsCategoryRepository : Repository<NewsCategory>
     {
         public NewsCategoryRepository(MireTecContext context) : base(context) { }
-        public IEnumerable<NewsCategory> GetNewsCategories() { return Set.ToList(); }
+        public IEnumerable<NewsCategory> GetNewsCategories() { return Set.Include(c => c.Children).ToList(); }
     }
 
     public class SliderPartnerRepository : Repository<SliderPartner>

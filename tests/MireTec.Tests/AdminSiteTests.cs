@@ -176,6 +176,8 @@ namespace MireTec.Tests
         {
             var categories = (IEnumerable<NewsCategory>)((PartialViewResult)web.Setup(new NewsController()).NewsCategoryList()).Model;
             Assert.Equal(new[] { 1, 2, 3 }, categories.Select(c => c.Id).OrderBy(i => i));
+            var offered = (IEnumerable<NewsCategory>)((ViewResult)web.Setup(new NewsController()).Create()).ViewBag.NewsCategories;
+            Assert.Equal(new[] { 38 }, offered.Single(c => c.Id == 1).Children.Select(c => c.Id));
 
             web.Files.Add(Png("h7 ảnh.png"));
             web.Files.Add(new FakeFile("h7-doc.txt", new byte[] { 65 }));
@@ -234,15 +236,18 @@ namespace MireTec.Tests
         [Fact]
         public void SliderPartner_Create_Edit_and_Delete_an_advert_with_its_image()
         {
-            var form = new FormCollection { { "Title", "h7-qc" }, { "Link", "http://h7/" }, { "Caption", "" }, { "Category", "1" },
-                { "DatePost", "2024-01-02" }, { "DateExpire", "2024-02-03" } };
+            var form = new FormCollection { { "Title", "h7-qc" }, { "Link", "http://h7/" }, { "Caption", "" }, { "Category", "2" },
+                { "DatePost", "2024-01-02" }, { "DateExpire", "2099-02-03" } };
             web.Files.Add(Png("h7.png"));
             web.Setup(new SliderPartnerController()).Create(form, web.Files[0]);
             var advert = new UnitOfWork().SliderPartnerRepository.GetSliderPartners().Single();
-            Assert.Equal(new DateTime(2024, 2, 3), advert.DateExpire);
+            Assert.Equal(new DateTime(2099, 2, 3), advert.DateExpire);
             Assert.True(advert.Active);
             Assert.Equal(3, Copies("Images/sliderpartner/", advert.Image));
-            Assert.Single((IEnumerable<SliderPartner>)((ViewResult)web.Setup(new SliderPartnerController()).Index(1)).Model);
+            Assert.Single((IEnumerable<SliderPartner>)((ViewResult)web.Setup(new SliderPartnerController()).Index(2)).Model);
+            // A new advert is of the type that the middle slot shows.
+            var middle = (IEnumerable<SliderPartner>)web.Setup(new MireTec.Controllers.ModuleController()).MainAds().Model;
+            Assert.Equal(advert.Id, middle.Single().Id);
             Assert.Empty((IEnumerable<SliderPartner>)((ViewResult)web.Setup(new SliderPartnerController()).Index(3)).Model);
 
             form["Id"] = advert.Id.ToString();

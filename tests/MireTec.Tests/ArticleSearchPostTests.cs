@@ -181,6 +181,30 @@ namespace MireTec.Tests
         }
 
         [Fact]
+        public void Customer_Active_activates_a_new_customer_once_and_refuses_an_unknown_code_and_a_locked_customer()
+        {
+            AddCustomer("h5-new@tenmien.local", "matkhau", false, false);
+            AddCustomer("h5-locked@tenmien.local", "matkhau", false, true);
+            Site.Sql("INSERT INTO \"Product\" (\"DomainName\", \"Type\", \"IdCustomer\") SELECT 'h5-old.com', 1, \"Id\" FROM \"Customer\" WHERE \"Email\" = 'h5-new@tenmien.local'");
+            Func<string, string> code = email => (string)Site.Sql("SELECT \"IdCustomer\" FROM \"Customer\" WHERE \"Email\" = @p0", email);
+            // Follows the mail's link; gives the kind of message that the home page shows.
+            Func<string, string> activate = c =>
+            {
+                var controller = new Web().Setup(new CustomerController());
+                Assert.Equal("Home", ((RedirectToRouteResult)controller.Active(c)).RouteValues["controller"]);
+                return controller.TempData.ContainsKey("notice") ? "notice" : "error";
+            };
+
+            Assert.Equal("notice", activate(code("h5-new@tenmien.local")));
+            Assert.Equal(1L, Site.Sql("SELECT count(*) FROM \"Customer\" WHERE \"Email\" = 'h5-new@tenmien.local' AND \"Active\" AND \"DateJoin\" IS NOT NULL"));
+            Assert.Equal("Bạn đã đăng tin thành công.", Post(new Web(), "h5-a.com", "h5-new@tenmien.local", "matkhau"));
+            Assert.Equal("error", activate(code("h5-new@tenmien.local")));
+            Assert.Equal("error", activate("khong-co-ma-nay"));
+            Assert.Equal("error", activate(code("h5-locked@tenmien.local")));
+            Assert.Equal(false, Site.Sql("SELECT \"Active\" FROM \"Customer\" WHERE \"Email\" = 'h5-locked@tenmien.local'"));
+        }
+
+        [Fact]
         public void CustomerAddDomain_refuses_a_posted_domain_an_empty_field_and_a_malformed_name()
         {
             AddProduct("h5 cũ", "h5-cu.com", 1);
