@@ -46,6 +46,8 @@ namespace MireTec
             routes.MapRoute("choose1", "them-ten-mien" + prefis, new { controller = "Customer", action = "CustomerPostAdd1", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
             routes.MapRoute("choose2", "them-giao-dien" + prefis, new { controller = "Customer", action = "CustomerPostAdd2", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
             routes.MapRoute("choose3", "them-web-vang" + prefis, new { controller = "Customer", action = "CustomerPostAdd3", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
+            //Add domain
+            routes.MapRoute("adddomain", "them-bai-dang" + prefis, new { controller = "Domain", action = "CustomerAddDomain", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
 
             //Moudules
             routes.MapRoute("checkpagerank", "kiem-tra-pagerank" + prefis, new { controller = "Module", action = "PageRank", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
@@ -97,8 +99,6 @@ namespace MireTec
             routes.MapRoute("InterfaceDetails", "giao-dien/{name}-{interfaceId}" + prefis, new { controller = "Interface", action = "InterfaceDetails", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
             //Sendmail
             routes.MapRoute("Sendmail", "thanh-vien/gui-mail-mat-khau/{email}" + prefis, new { controller = "Customer", action = "Sendmail", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
-            //Add domain
-            routes.MapRoute("adddomain", "them-bai-dang" + prefis, new { controller = "Customer", action = "CustomerAddDomain", id = UrlParameter.Optional }, new[] { "MireTec.Controllers" });
 
             //Default moudule page detail
             routes.MapRoute("articledetails", "{namecat}/{name}-{tipId}" + prefis, new { controller = "Tip", action = "Details", id = string.Empty, name = string.Empty, namecat = string.Empty }, new[] { "MireTec.Controllers" });

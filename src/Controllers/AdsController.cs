@@ -56,8 +56,11 @@ namespace MireTec.Controllers
         public ActionResult Details(int Id)
         {
             Product product = unitOfWork.ProductRepository.GetProductByID(Id);
-            // GetProductByID's result is dereferenced without a check, so an unknown Id fails
-            // here. A creator with no user record gets an empty full name.
+            if (product == null)
+            {
+                return HttpNotFound();
+            }
+            // A creator with no user record gets an empty full name.
             User c = unitOfWork.UserRepository.GetUsers().SingleOrDefault(a => a.Id == product.CreateBy);
             ViewBag.FullName = c == null ? "" : string.Format("{0} {1}", c.FirstName, c.LastName);
             // Up to 20 other ads of the same type and category, in no set order.

@@ -26,6 +26,10 @@ namespace MireTec.Controllers
         public ActionResult Details(int id)
         {
             var product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
+            {
+                return HttpNotFound();
+            }
             var user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);
             ViewBag.FullName = user == null ? "" : string.Format("{0} {1}", user.FirstName, user.LastName);
             ViewBag.cateProductHot = unitOfWork.ProductRepository.GetProducts().Where(a => a.IdCategory == product.IdCategory && a.Type == type && a.IsHot == true && a.Id != product.Id).Take(4);
@@ -107,7 +111,7 @@ namespace MireTec.Controllers
             int index = pageIndex - 1 == null ? 0 : (int)((int)pageIndex - 1);
             int count = 15;
             var page = new PageModel();
-            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.TopType == true).Take(100);
+            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.IsHot == true).Take(100);
             page.totalPage = Command.PageTotal(products.Count(), count);
             if (pageIndex == null || index == 0)
             {
@@ -161,7 +165,8 @@ namespace MireTec.Controllers
                 checkSessionLogin = unitOfWork.CustomerRepository.GetCustomers().Any(c => c.Name == customer.Name && c.Email == customer.Email && c.Provider == customer.Provider && c.ProviderUserId == customer.ProviderUserId && c.Active == true);
                 if (checkSessionLogin) { return 5; }
             }
-            else
+            // Without a session, or with one whose customer no longer matches a stored active
+            // customer, the customer signs in by e-mail and password.
             {
                 if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password))
                 {
@@ -381,7 +386,7 @@ namespace MireTec.Controllers
                 {
                     TempData["error"] = "Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại";
                     var model = new AlertModel();
-                    model.result = true;
+                    model.result = false;
                     return Json(model, JsonRequestBehavior.AllowGet);
                 }
                 else if (resultCustomerLogin == 0)
@@ -404,7 +409,7 @@ namespace MireTec.Controllers
                     unitOfWork.ProductRepository.Save();
 
                     SendEmail(cus.Email);
-                    TempData["notice"] = "Bạn đã Đăng Tin đồng thời Đăng Ký tài khoản tại trang web của chúng tôi Thành Công./n Vui lòng kiểm tra Email kích hoạt tài khoản để có thể tiếp tục Đăng Tin./n Vui lòng Đăng Nhập để chỉnh sửa thông tin bài đăng";
+                    TempData["notice"] = "Bạn đã Đăng Tin đồng thời Đăng Ký tài khoản tại trang web của chúng tôi Thành Công.\n Vui lòng kiểm tra Email kích hoạt tài khoản để có thể tiếp tục Đăng Tin.\n Vui lòng Đăng Nhập để chỉnh sửa thông tin bài đăng";
                     var model = new AlertModel();
                     model.result = true;
                     return Json(model, JsonRequestBehavior.AllowGet);

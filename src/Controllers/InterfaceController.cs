@@ -28,6 +28,10 @@ namespace MireTec.Controllers
         public ActionResult InterfaceDetails(int interfaceId)
         {
             Product product = unitOfWork.ProductRepository.GetProductByID(interfaceId);
+            if (product == null)
+            {
+                return HttpNotFound();
+            }
 
             // The creator may be absent; the name then falls back to an empty string.
             var user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);

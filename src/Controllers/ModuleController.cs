@@ -199,9 +199,12 @@ namespace MireTec.Controllers
             {
                 url = string.Format(System.Configuration.ConfigurationManager.AppSettings["GoogleRankAddress"] + "/tbr?client=navclient-auto&features=Rank&ch={0}&q=info:{1}", ComputeHash(url), UrlEncode(url));
                 var req = WebRequest.Create(url);
-                var reader = new System.IO.StreamReader(req.GetResponse().GetResponseStream());
-                var data = reader.ReadToEnd();
-                reader.Close();
+                string data;
+                using (var response = req.GetResponse())
+                using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+                {
+                    data = reader.ReadToEnd();
+                }
                 // A reply of the form "Rank_1:1:5" splits into three tokens and yields 5; any
                 // other shape leaves rank at -1.
                 var tokens = data.Split(':');

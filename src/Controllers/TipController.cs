@@ -43,6 +43,10 @@ namespace MireTec.Controllers
         public ActionResult Details(int tipId)
         {
             var queryArticle = unitOfWork.NewsRepository.GetNewsByID(tipId);
+            if (queryArticle == null)
+            {
+                return HttpNotFound();
+            }
             var Newselse = unitOfWork.NewsRepository.GetNews().Where(a => a.Id != tipId).OrderByDescending(a=>a.Id).Take(5);
             return View(queryArticle);
         }
@@ -77,7 +81,8 @@ namespace MireTec.Controllers
             unitOfWork.NewsRepository.Save();
             // TempData keeps the message across the redirect that follows.
             TempData["success"] = "Đăng câu hỏi thành công, chúng tôi sẽ có đâu trả lời sớm nhất có thể";
-            return RedirectToAction("Index", new { id = 2 });
+            // Back to the list of category 2, by its slug as the article route reads it.
+            return RedirectToAction("Index", new { name = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(c => c.Id == 2).Select(c => c.Name.toFriendly(100)).FirstOrDefault() });
         }
 
         public ActionResult RenderNewsCat(int id)

@@ -21,12 +21,12 @@ namespace MireTec.Controllers
             visitor.Total = Listvisitor().Count;
             visitor.Today = Listvisitor().Where(p => p.Time.Day == DateTime.Now.Day && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             visitor.Yesterday = Listvisitor().Where(p => p.Time.Date == DateTime.Now.Date.AddDays(-1)).ToList().Count;
-            // The week is compared by day of month within the current month only. For example,
-            // Wednesday the 10th gives days 8 to 14.
-            visitor.Thisweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek && p.Time.Day >= getTimeNow().FirstDaythisWeek && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
-            // Last week is this week's day range shifted back by 7 within the same month. For
-            // example, 8–14 becomes 1–7.
-            visitor.Lastweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek - 7 && p.Time.Day >= getTimeNow().FirstDaythisWeek - 7 && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
+            // The week runs from its Monday to Sunday by date, so it may start in the previous
+            // month. For example, Wednesday the 2nd starts on the last day of the previous month.
+            var monday = DateTime.Today.AddDays(getTimeNow().FirstDaythisWeek - DateTime.Today.Day);
+            visitor.Thisweek = Listvisitor().Where(p => p.Time.Date >= monday && p.Time.Date <= monday.AddDays(6)).ToList().Count;
+            // Last week is the seven days before this week's Monday.
+            visitor.Lastweek = Listvisitor().Where(p => p.Time.Date >= monday.AddDays(-7) && p.Time.Date < monday).ToList().Count;
             visitor.Thismonth = Listvisitor().Where(p => p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count;
             // AddMonths(-1) carries the year back, so in January this counts December of the
             // previous year.
@@ -59,7 +59,7 @@ namespace MireTec.Controllers
                     timeNow.FirstDaythisWeek = DateTime.Now.Day;
                     timeNow.LastDaythisWeek = DateTime.Now.Day + 6;
                     // FirstDaythisMonth is set only in the Monday case.
-                    timeNow.FirstDaythisMonth = DateTime.Now.Month;
+                    timeNow.FirstDaythisMonth = 1;
                     break;
                 case DayOfWeek.Tuesday:
                     timeNow.DayOfWeek = "Thứ 3";

@@ -28,6 +28,10 @@ namespace MireTec.Controllers
         public ActionResult Details(int id)
         {
             var product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
+            {
+                return HttpNotFound();
+            }
             // Looks up the creator by id to show a display name; an unknown creator gives an empty
             // name.
             var user = unitOfWork.UserRepository.GetUsers().SingleOrDefault(c => c.Id == product.CreateBy);

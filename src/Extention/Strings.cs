@@ -11,12 +11,12 @@ namespace MireTec.Extention
         public static string Substring(this string str, string StartString, string EndString)
         {
             // Returns the text between the first StartString and the next EndString after it, or
-            // null when StartString is absent.
+            // null when StartString is absent or no EndString follows it.
             if (str.Contains(StartString))
             {
                 int chars = str.IndexOf(StartString) + StartString.Length;
                 int end = str.IndexOf(EndString, chars);
-                return str.Substring(chars, end - chars);
+                return end < 0 ? null : str.Substring(chars, end - chars);
             }
             else
             {

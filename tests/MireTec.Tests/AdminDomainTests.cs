@@ -105,11 +105,16 @@ namespace MireTec.Tests
             Assert.Equal("h8a-gao sửa", p.Name);
             Assert.Equal("ST24||||||27000|Dẻo", p.Description);
             Assert.True(p.Active == true && p.IsHot == true && p.IdCategory == 2);
+            // A price left blank is 0, on create and on edit.
+            Products().Edit(p, Form("Category", 2, "ProductType", 4, "Price", ""));
+            Assert.Equal("||||||0|", Row(id).Description);
 
             Assert.Equal(new[] { id }, Ids(Products().Index(2)));
             Assert.Empty(Ids(Products().Index(3)));
             Assert.Equal(id, ((Product)((ViewResult)Products().Details(id)).Model).Id);
             Assert.IsType<HttpNotFoundResult>(Products().Details(9999));
+            Products().Create(new Product { Name = "h8a-gao 2" }, "save", Form("Category", 3, "ProductType", 4, "Price", ""));
+            Assert.Equal(0d, Convert.ToDouble(Site.Sql("SELECT \"Price\" FROM \"Product\" WHERE \"Name\" = 'h8a-gao 2'")));
         }
 
         [Fact]
@@ -396,6 +401,7 @@ namespace MireTec.Tests
             var data = Json(Domains().AjaxHandlerOrder(new DomainController.jQueryDataTableParamModel { sEcho = "1", iDisplayStart = 0, iDisplayLength = 10 }));
             var rows = ((IEnumerable<string[]>)Get(data, "aaData")).ToList();
             Assert.Equal(2, Get(data, "iTotalRecords"));
+            Assert.Equal(2, Get(data, "iTotalDisplayRecords"));
             Assert.Equal(new[] { "An &lt;b&gt;", "Binh" }, rows.Select(r => r[0]));
             Assert.Equal("05/12/2026", rows[1][1]);
             Assert.Equal(1200000.ToString("#,###"), rows[1][2]);

@@ -163,9 +163,9 @@ namespace MireTec.Tests
             Assert.Null(on.alert);
             Assert.Equal(joined, Value("SELECT \"DateJoin\" FROM \"Customer\" WHERE \"Id\" = @p0", id));
 
-            // Active null takes the toggle: active, with no join date.
+            // Active null is a first activation too.
             Assert.True(((AlertModel)((JsonResult)web.Setup(new MemberController()).Active(unset)).Data).result);
-            Assert.Equal(DBNull.Value, Value("SELECT \"DateJoin\" FROM \"Customer\" WHERE \"Id\" = @p0", unset));
+            Assert.NotEqual(DBNull.Value, Value("SELECT \"DateJoin\" FROM \"Customer\" WHERE \"Id\" = @p0", unset));
 
             Assert.True(((AlertModel)((JsonResult)web.Setup(new MemberController()).Delete(id)).Data).result);
             Assert.Equal(1L, Value("SELECT count(*) FROM \"Customer\""));

@@ -276,7 +276,7 @@ namespace MireTec.Tests
             int site = Site.AddProduct(3, "w.com"), other = Site.AddProduct(3, "x.com");
             Site.Sql("INSERT INTO \"Customer\" (\"Id\", \"Name\") VALUES (1, 'an'), (2, 'binh')");
             Site.Sql("INSERT INTO \"OrderDomainList\" (\"IdProduct\", \"IdCustomer\", \"RegOrder\", \"OrderPrice\") VALUES " +
-                "(@p0, 1, '2027-01-03', 3000), (@p0, 2, '2027-01-01', 1500), (@p0, 1, '2027-01-02', 2000), (@p1, 2, '2027-01-04', 9000)", site, other);
+                "(@p0, 1, '2027-01-03', 3000), (@p0, 2, '2027-01-01', 1500), (@p0, 1, '2027-01-02', 2000), (@p1, 2, '2027-01-04', 9000), (@p0, 2, NULL, 100)", site, other);
             Func<string, int, string, int, object> ask = (search, col, dir, start) =>
             {
                 web.Query.Clear();
@@ -291,17 +291,21 @@ namespace MireTec.Tests
             // Highest offer first by default; two a page.
             var first = ask("", 2, "desc", 0);
             Assert.Equal("7", Get(first, "sEcho"));
-            Assert.Equal(3, Get(first, "iTotalRecords"));
+            Assert.Equal(4, Get(first, "iTotalRecords"));
+            Assert.Equal(4, Get(first, "iTotalDisplayRecords"));
             Assert.Equal("an;an", column(first, 0));
             Assert.Equal("03/01/2027;02/01/2027", column(first, 1));
             Assert.Equal(3000d.ToString("#,###") + ";" + 2000d.ToString("#,###"), column(first, 2));
-            Assert.Equal("binh", column(ask("", 2, "desc", 2), 0));
-            Assert.Equal("binh;an", column(ask("", 0, "desc", 0), 0));
-            Assert.Equal("01/01/2027;02/01/2027", column(ask("", 1, "asc", 0), 1));
+            Assert.Equal("binh;binh", column(ask("", 2, "desc", 2), 0));
+            Assert.Equal("binh;binh", column(ask("", 0, "desc", 0), 0));
+            // An offer without a date shows an empty date.
+            Assert.Equal(";01/01/2027", column(ask("", 1, "asc", 0), 1));
             // The search matches the name, the date or the raw price.
-            foreach (var search in new[] { "bin", "01/01/2027", "1500" })
+            Assert.Equal(2, Get(ask("bin", 2, "desc", 0), "iTotalDisplayRecords"));
+            foreach (var search in new[] { "01/01/2027", "1500" })
             {
-                Assert.Equal(1, Get(ask(search, 2, "desc", 0), "iTotalRecords"));
+                Assert.Equal(4, Get(ask(search, 2, "desc", 0), "iTotalRecords"));
+                Assert.Equal(1, Get(ask(search, 2, "desc", 0), "iTotalDisplayRecords"));
                 Assert.Equal("binh", column(ask(search, 2, "desc", 0), 0));
             }
 

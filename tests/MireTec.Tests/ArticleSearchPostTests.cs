@@ -44,6 +44,9 @@ namespace MireTec.Tests
             return Convert.ToInt32(Site.Sql("SELECT count(*) FROM \"" + table + "\""));
         }
 
+        // The answer of the last Post.
+        private static AlertModel answer;
+
         // Posts the sale form as the page's script does; gives the message left in TempData.
         private static string Post(Web web, string domain, string email, string password, string type = "1", string name = "h5 rao bán")
         {
@@ -53,7 +56,7 @@ namespace MireTec.Tests
                 { "Email", email }, { "Password", password }, { "Type", type }, { "IdCategory", "1" }, { "ProvinceId", "2" },
                 { "OrderExpiredDate", "31-12-2030" }, { "Summary", "Tên miền đẹp" } });
             var controller = web.Setup(new DomainController());
-            Assert.IsType<JsonResult>(controller.CustomerAddDomain(new FormCollection(web.Form)));
+            answer = ((JsonResult)controller.CustomerAddDomain(new FormCollection(web.Form))).Data as AlertModel;
             return (string)(controller.TempData["notice"] ?? controller.TempData["error"]);
         }
 
@@ -94,6 +97,7 @@ namespace MireTec.Tests
             var controller = new Web().Setup(new TipController());
             var result = (RedirectToRouteResult)controller.AddQuestion("h5 Làm sao chuyển tên miền?");
             Assert.Equal("Index", result.RouteValues["action"]);
+            Assert.Equal("hoi-dap", result.RouteValues["name"]);
             Assert.StartsWith("Đăng câu hỏi thành công", (string)controller.TempData["success"]);
             Assert.Equal(2, Convert.ToInt32(Site.Sql("SELECT \"IdCategory\" FROM \"News\" WHERE \"Name\" = 'h5 Làm sao chuyển tên miền?'")));
         }
@@ -175,6 +179,12 @@ namespace MireTec.Tests
             Assert.Equal("Tài khoản của bạn chưa kích hoạt chỉ được phép đăng 1 bài ở mục đăng tin nhanh", Post(web, "h5-a.com", "h5-new@tenmien.local", "matkhau"));
             Assert.Equal("Tài khoản bạn đã bị khóa, hiện tại không thể đăng tin được", Post(web, "h5-a.com", "h5-locked@tenmien.local", "matkhau"));
             Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "h5-a.com", "h5-locked@tenmien.local", "sai"));
+            Assert.False(answer.result);
+            // A session whose customer is no longer stored as it was signs in by e-mail again.
+            web.Session["Customer"] = new Customer { Id = 99, Name = "h5-gone", Email = "h5-gone@tenmien.local", Active = true, DateJoin = DateTime.Now };
+            Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "h5-a.com", "h5-new@tenmien.local", "sai"));
+            Assert.Equal("h5-gone", ((Customer)web.Session["Customer"]).Name);
+            web.Session.Remove("Customer");
             Assert.Equal(1, Count("Product"));
             Assert.Equal(2, Count("Customer"));
             Assert.Null(web.Session["Customer"]);

@@ -75,7 +75,8 @@ namespace MireTec.Tests
             Assert.Equal(new[] { "top.com" }, Names((IEnumerable<Product>)((ViewResult)web.Setup(new DomainController()).DirectoryDomain(1, null, null, null, null)).ViewBag.cateProductHot));
             Assert.Equal("top.com", Model<IEnumerable<Product>>(web.Setup(new DomainController()).MostViewedDomain()).First().Name);
             Assert.Equal(new[] { "top.com" }, Names(Model<PageModel>(web.Setup(new DomainController()).VipDomain(null)).productI));
-            Assert.Equal(new[] { "top.com" }, Names(Model<PageModel>(web.Setup(new DomainController()).HotDomain(1)).productI));
+            // Hot domains are those flagged hot, of any category.
+            Assert.Equal(new[] { "other.vn", "top.com" }, Names(Model<PageModel>(web.Setup(new DomainController()).HotDomain(1)).productI).OrderBy(n => n));
             Assert.Equal(new[] { 1, 2, 3, 4 }, Model<IEnumerable<Category>>(web.Setup(new DomainController()).LeftDirectory()).Select(c => c.Id));
         }
 
@@ -175,14 +176,15 @@ namespace MireTec.Tests
         }
 
         [Fact]
-        public void A_missing_item_fails_and_a_missing_category_has_no_category_for_its_page()
+        public void A_missing_item_is_not_found_and_a_missing_category_has_no_category_for_its_page()
         {
-            // HandleErrorAttribute turns the failure into the site's error page; the directory
-            // views fail on the missing category the same way.
-            Assert.Throws<NullReferenceException>(() => web.Setup(new DomainController()).Details(999));
-            Assert.Throws<NullReferenceException>(() => web.Setup(new WebController()).Details(999));
-            Assert.Throws<NullReferenceException>(() => web.Setup(new InterfaceController()).InterfaceDetails(999));
-            Assert.Throws<NullReferenceException>(() => web.Setup(new AdsController()).Details(999));
+            // The directory views fail on the missing category; HandleErrorAttribute turns that
+            // into the site's error page.
+            Assert.IsType<HttpNotFoundResult>(web.Setup(new DomainController()).Details(999));
+            Assert.IsType<HttpNotFoundResult>(web.Setup(new WebController()).Details(999));
+            Assert.IsType<HttpNotFoundResult>(web.Setup(new InterfaceController()).InterfaceDetails(999));
+            Assert.IsType<HttpNotFoundResult>(web.Setup(new AdsController()).Details(999));
+            Assert.IsType<HttpNotFoundResult>(web.Setup(new TipController()).Details(999));
             Assert.Null(Model<PageModel>(web.Setup(new DomainController()).DirectoryDomain(999, null, null, null, null)).category);
             Assert.Null(Model<PageModel>(web.Setup(new WebController()).DirectoryWeb(999, null, null)).category);
             Assert.Null(Model<PageModel>(web.Setup(new InterfaceController()).DirectoryInterface(999, null)).category);
@@ -195,6 +197,8 @@ namespace MireTec.Tests
             Assert.Equal(1, Command.PageTotal(20, 20));
             Assert.Equal(3, Command.PageTotal(41, 20));
             Assert.Equal(3, Command.CountWords("abc.com.vn", "\\.", 0));
+            Assert.Equal("b", MireTec.Extention.Strings.Substring("a[b]c", "[", "]"));
+            Assert.Null(MireTec.Extention.Strings.Substring("a[b", "[", "]"));
 
             for (int i = 0; i < 16; i++) Add("vip" + i + ".com", 1, 1, "top");
             var second = Model<PageModel>(web.Setup(new DomainController()).VipDomain(2));

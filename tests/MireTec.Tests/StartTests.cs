@@ -78,7 +78,7 @@ namespace MireTec.Tests
         }
 
         [Fact]
-        public void ForgotPass_mails_a_new_password_that_then_signs_in()
+        public void ForgotPass_mails_a_new_password_that_signs_in_once_its_link_is_followed()
         {
             using (var mail = new MailServer())
             {
@@ -92,9 +92,22 @@ namespace MireTec.Tests
                 var body = Body(message);
                 var password = Regex.Match(body, "Mật khẩu mới: ([A-Za-z0-9]+)").Groups[1].Value;
                 Assert.Equal(8, password.Length);
+                // Until the link is followed, the password stays as it was.
+                Assert.IsType<RedirectToRouteResult>(web.Setup(new LoginController()).Index(new UserModel { Username = "admin", Password = "admin123" }));
+                Func<string, string> follow = code =>
+                {
+                    var controller = web.Setup(new LoginController());
+                    controller.ResetPass(code);
+                    return controller.TempData.ContainsKey("success") ? "success" : "fail";
+                };
+                Assert.Equal("fail", follow("khong-co-ma-nay"));
+                var link = System.Net.WebUtility.HtmlDecode(Regex.Match(body, "href=\"([^\"]+)\"").Groups[1].Value);
+                Assert.Contains("/tenmien/quan-tri/Login/ResetPass?code=", link);
+                Assert.Equal("success", follow(Uri.UnescapeDataString(link.Substring(link.IndexOf("code=") + 5))));
 
                 Assert.IsType<ViewResult>(web.Setup(new LoginController()).Index(new UserModel { Username = "admin", Password = "admin123" }));
                 Assert.IsType<RedirectToRouteResult>(web.Setup(new LoginController()).Index(new UserModel { Username = "admin", Password = password }));
+                Assert.Equal("fail", follow(Uri.UnescapeDataString(link.Substring(link.IndexOf("code=") + 5))));
             }
         }
 
@@ -113,8 +126,28 @@ namespace MireTec.Tests
             var gate = (RedirectToRouteResult)Web.Filter(web.Setup(new UserController()), "Index");
             Assert.Equal("Login", gate.RouteValues["controller"]);
 
+            // The left menu of an expired session is empty.
+            Assert.Empty((System.Collections.Generic.IEnumerable<Menu>)web.Setup(new ControlController()).NavLeft().Model);
+
             web.Session["User"] = new UserModel { Id = 1, Username = "admin", RoleId = 1 };
             Assert.Null(Web.Filter(web.Setup(new UserController()), "Index"));
+        }
+
+        [Fact]
+        public void Admin_deletes_and_the_ad_edit_refuse_a_post_without_the_anti_forgery_token_and_image_helpers_are_no_actions()
+        {
+            var web = new Web();
+            web.Session["User"] = new UserModel { Id = 1, Username = "admin", RoleId = 1 };
+            foreach (var target in new[] {
+                Tuple.Create((Controller)new AdsController(), "Edit"), Tuple.Create((Controller)new AdsController(), "Delete"),
+                Tuple.Create((Controller)new UserController(), "Delete"), Tuple.Create((Controller)new SliderPartnerController(), "Delete") })
+            {
+                Assert.Throws<System.Web.Mvc.HttpAntiForgeryException>(() => Web.Authorize(web.Setup(target.Item1, post: true), target.Item2));
+            }
+            foreach (var controller in new Controller[] { new InterfaceController(), new ProductController() })
+            {
+                Assert.Null(new ReflectedControllerDescriptor(controller.GetType()).FindAction(web.Setup(controller).ControllerContext, "DeleteProductImage"));
+            }
         }
 
         [Fact]
@@ -134,6 +167,18 @@ namespace MireTec.Tests
                 Assert.Equal(1, model.Yesterday);
                 Assert.Equal(1, model.Lastmonth);
                 Assert.Equal(now.Day == 1 ? 2 : 3, model.Thismonth);
+            }
+
+            // Weeks run Monday to Sunday by date, across the start of a month.
+            var monday = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+            Site.Sql("DELETE FROM \"Visitor\"");
+            Site.Sql("INSERT INTO \"Visitor\" (\"Time\") VALUES (@p0), (@p1), (@p2), (@p3)", monday, monday.AddDays(-1), monday.AddDays(-7), monday.AddDays(-8));
+            foreach (var model in new[] {
+                (VisitorModel)((ViewResult)web.Setup(new PublicVisitor()).Block()).Model,
+                (VisitorModel)((ViewResult)web.Setup(new AdminVisitor()).Block()).Model })
+            {
+                Assert.Equal(1, model.Thisweek);
+                Assert.Equal(2, model.Lastweek);
             }
         }
 
@@ -172,6 +217,7 @@ namespace MireTec.Tests
         [InlineData("~/blog", "Tip", "Index", null)]
         [InlineData("~/ten-mien/abc-com-7", "Domain", "Details", null)]
         [InlineData("~/Home/Error", "Home", "Error", null)]
+        [InlineData("~/them-bai-dang", "Domain", "CustomerAddDomain", null)]
         public void Routes_registered_at_start_send_each_address_to_its_controller(string url, string controller, string action, string area)
         {
             var context = new Moq.Mock<System.Web.HttpContextBase>();

@@ -148,7 +148,7 @@ namespace MireTec.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
         }
 
-        public T Setup<T>(T controller, string url = "http://localhost/") where T : Controller
+        public T Setup<T>(T controller, string url = "http://localhost/", bool post = false) where T : Controller
         {
             var cookies = new HttpCookieCollection { new HttpCookie("MireTec_culture", "vi-VN") };
             configSystem.SetValue(null, clientConfig);
@@ -163,6 +163,8 @@ namespace MireTec.Tests
             request.Setup(r => r.ServerVariables).Returns(new NameValueCollection());
             request.Setup(r => r.Browser).Returns(new Mock<HttpBrowserCapabilitiesBase>().Object);
             request.Setup(r => r.UserAgent).Returns("Mozilla/5.0");
+            request.Setup(r => r.HttpMethod).Returns(post ? "POST" : "GET");
+            request.Setup(r => r.Headers).Returns(new NameValueCollection());
             var files = new Mock<HttpFileCollectionBase>();
             files.Setup(f => f[It.IsAny<int>()]).Returns((int i) => Files[i]);
             files.Setup(f => f.Count).Returns(() => Files.Count);
@@ -194,6 +196,15 @@ namespace MireTec.Tests
             // put back, and the culture cookie is there already.
             configSystem.SetValue(null, clientConfig);
             return controller;
+        }
+
+        // Runs the authorization filters of an action (the anti-forgery check): the action of that
+        // name that the request's method selects.
+        public static void Authorize(Controller controller, string action)
+        {
+            var descriptor = new ReflectedControllerDescriptor(controller.GetType()).FindAction(controller.ControllerContext, action);
+            var context = new AuthorizationContext(controller.ControllerContext, descriptor);
+            foreach (var filter in descriptor.GetFilterAttributes(true).OfType<IAuthorizationFilter>()) filter.OnAuthorization(context);
         }
 
         // Runs the controller's own action filters (BaseController's admin gate) for an action.

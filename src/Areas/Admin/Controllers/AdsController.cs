@@ -205,6 +205,7 @@ namespace MireTec.Areas.Admin.Controllers
         // POST: /Admin/Ads/Edit/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [ValidateInput(false)]
         public ActionResult Edit(FormCollection form, HttpPostedFileBase files)
         {
@@ -413,6 +414,7 @@ namespace MireTec.Areas.Admin.Controllers
         //POST: /Admin/Ads/Delete/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             DeleteProductImage(id);
@@ -422,6 +424,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var productImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);

@@ -59,7 +59,7 @@ namespace MireTec.Areas.Admin.Controllers
             UserModel user = (UserModel)Session["User"];
             
             // Get Menu
-            int roleId = int.Parse(user.RoleId.ToString());            
+            int roleId = user != null ? int.Parse(user.RoleId.ToString()) : 0;
             var listRoleMenu = unitOfWork.RoleMenuRepository.GetRoleMenus(roleId).Select(m=>m.MenuId).ToArray();
             // Only top-level entries flagged as menus are passed to the view, ordered by
             // ShowOrder. ListRoleMenu carries all allowed ids so the view can also filter child

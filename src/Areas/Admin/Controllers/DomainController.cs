@@ -693,6 +693,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             // Image files and image rows are removed before the product row, so no image rows are
@@ -704,6 +705,7 @@ namespace MireTec.Areas.Admin.Controllers
 
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var images = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);
@@ -747,10 +749,10 @@ namespace MireTec.Areas.Admin.Controllers
             IEnumerable<DomainWarehouse> domains;
             if (!string.IsNullOrEmpty(param.sSearch))
             {
-                // The domain name is lowered before matching, and the dates are matched in their
-                // dd/MM/yyyy text form, so typing "/2024" finds every date in that year.
+                // The domain name and the search text are lowered before matching, and the dates are
+                // matched in their dd/MM/yyyy text form, so typing "/2024" finds every date in that year.
                 domains = allDomain.Where(c => 
-                    c.DomainName.ToLower().Contains(param.sSearch) || 
+                    c.DomainName.ToLower().Contains(param.sSearch.ToLower()) || 
                     (c.RegisterDate.HasValue? c.RegisterDate.Value.ToString("dd/MM/yyyy"):"").Contains(param.sSearch)||
                      (c.ExpiredDate.HasValue? c.ExpiredDate.Value.ToString("dd/MM/yyyy"):"").Contains(param.sSearch)
                     ).OrderByDescending(c=>c.DateCreate);
@@ -835,7 +837,7 @@ namespace MireTec.Areas.Admin.Controllers
                     return RedirectToAction("EditOther", "Domain", new { id = dmId });
                 }
                 dm.Name = form["Name"];
-                dm.DomainName = form["DomainName"];
+                dm.DomainName = domainName;
                 // Only the date that matches the record's type is read from the form. The other
                 // date field is left as stored.
                 if(dm.Type == 1)
@@ -873,6 +875,7 @@ namespace MireTec.Areas.Admin.Controllers
             }
         }
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteDomainImage(int id)
         {
             // This looks up the warehouse record, deletes its image, thumb and medium files under
@@ -897,6 +900,7 @@ namespace MireTec.Areas.Admin.Controllers
 
         }
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteDomain(int id)
         {
             var al = new AlertModel();
@@ -915,6 +919,7 @@ namespace MireTec.Areas.Admin.Controllers
             
         }
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteDomainChecked(string idData)
         {
             var al = new AlertModel();
@@ -955,7 +960,7 @@ namespace MireTec.Areas.Admin.Controllers
             if (!string.IsNullOrEmpty(param.sSearch))
             {
                 domains = allDomain.Where(c =>
-                    c.Customer.Name.ToLower().Contains(param.sSearch) ||
+                    c.Customer.Name.ToLower().Contains(param.sSearch.ToLower()) ||
                     (c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "").Contains(param.sSearch) ||
                      (c.OrderPrice.HasValue ? c.OrderPrice.ToString() : "").Contains(param.sSearch)
                     ).OrderByDescending(c => c.OrderPrice);
@@ -971,7 +976,7 @@ namespace MireTec.Areas.Admin.Controllers
             // Every column is compared as text, so prices sort by their characters: "900" comes
             // after "1000" in ascending order.
             Func<OrderDomainList, string> orderingFunction = (c => sortColumnIndex == 0 ? c.Customer.Name :
-                                                sortColumnIndex == 1 ? c.RegOrder.Value.ToString("dd/MM/yyyy") :
+                                                sortColumnIndex == 1 ? (c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "") :
                                             c.OrderPrice.ToString());
             var sortDirection = Request["sSortDir_0"];
 
@@ -985,16 +990,16 @@ namespace MireTec.Areas.Admin.Controllers
                          select new[]
                     {
                                      HttpUtility.HtmlEncode(c.Customer.Name),
-                                     c.RegOrder.Value.ToString("dd/MM/yyyy") ,
-                                     c.OrderPrice.Value.ToString("#,###") 
+                                     c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "",
+                                     c.OrderPrice.HasValue ? c.OrderPrice.Value.ToString("#,###") : ""
                                       
                     };
 
             var x = new
             {
                 sEcho = param.sEcho,
-                iTotalRecords = domains.ToList().Count(),
-                iTotalDisplayRecords = 8,
+                iTotalRecords = allDomain.ToList().Count(),
+                iTotalDisplayRecords = domains.ToList().Count(),
                 aaData = result
             };
             return Json(x, JsonRequestBehavior.AllowGet);

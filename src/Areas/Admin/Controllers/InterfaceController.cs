@@ -446,6 +446,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             // Picture files and image rows are removed before the product row itself.
@@ -455,6 +456,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var productImages = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);

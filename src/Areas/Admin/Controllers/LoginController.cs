@@ -147,6 +147,9 @@ namespace MireTec.Areas.Admin.Controllers
             if (user != null)
             {
                 var passNew = Command.RandomCharecter();
+                // The new password is stored when the link of the mail is followed (ResetPass):
+                // its code holds the user, the password stored now and the new one.
+                var code = Command.EncryptString(user.Id + "|" + user.Password + "|" + Command.EncryptString(passNew));
                  // Send Email
                 var mail = new EmailModel();
                 mail.EmailFrom = GetConfigData().EmailSend;
@@ -159,17 +162,43 @@ namespace MireTec.Areas.Admin.Controllers
                 body.AppendFormat("<h2>Mật khẩu mới của bạn trên hệ thống " +siteRoot+ "  là: </h2>");
                 body.AppendFormat("<h3>Tài khoản: {0}</h3>", user.Username);
                 body.AppendFormat("<h3>Mật khẩu mới: {0}</h3>", passNew);
+                body.AppendFormat("<p>Mật khẩu mới có hiệu lực sau khi bạn bấm vào đường dẫn: <a href=\"{0}\">{0}</a></p>", siteRoot + Url.Action("ResetPass", "Login", new { code }));
                 mail.EmailBody = body.ToString();
                 mail.PasswordEmailFrom = GetConfigData().EmailPassword;
                 mail.Host = GetConfigData().Server;
                 Command.SendEmail(mail);
-                user.Password = Command.EncryptString(passNew);
-                unitOfWork.UserRepository.UpdateUser(user);
-                unitOfWork.UserRepository.Save();
             }
             else
             {
                 TempData["fail"] = Resource.Error_Email_Not_Exist;
+            }
+            return RedirectToAction("Index", "Login");
+        }
+        // The link of the forgot-password mail. The new password is stored only while the user's
+        // password is still the one the mail was sent for, so the link works once.
+        public ActionResult ResetPass(string code)
+        {
+            string[] parts;
+            try
+            {
+                parts = Command.DecryptString(code).Split('|');
+            }
+            catch (Exception)
+            {
+                parts = new string[0];
+            }
+            int id;
+            var user = parts.Length == 3 && int.TryParse(parts[0], out id) ? unitOfWork.UserRepository.GetUserByID(id) : null;
+            if (user != null && user.Password == parts[1])
+            {
+                user.Password = parts[2];
+                unitOfWork.UserRepository.UpdateUser(user);
+                unitOfWork.UserRepository.Save();
+                TempData["success"] = "Mật khẩu mới đã có hiệu lực, mời bạn đăng nhập.";
+            }
+            else
+            {
+                TempData["fail"] = "Đường dẫn không đúng hoặc đã được dùng.";
             }
             return RedirectToAction("Index", "Login");
         }

@@ -49,10 +49,9 @@ namespace MireTec.Areas.Admin.Controllers
             }
             else
             {
-                // Only a member with no join date and Active exactly false counts as a first
-                // activation. A member whose Active is null goes to the toggle branch instead, so
-                // it becomes active without a join date being recorded.
-                if (customer.DateJoin == null && customer.Active == false)
+                // A member with no join date who is not active (false or null) is activated for
+                // the first time.
+                if (customer.DateJoin == null && customer.Active != true)
                 {
                     customer.Active = true;
                     // The join date is set only here, so later toggles keep the first activation
@@ -100,10 +99,15 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             AlertModel obj = new AlertModel();            
             Customer customer = unitOfWork.CustomerRepository.GetCustomerByID(id);
+            if (customer == null)
+            {
+                return HttpNotFound();
+            }
             if (customer.Products.ToList().Count > 0)
             {
                 var products = unitOfWork.ProductRepository.GetProducts().Where(p => p.IdCustomer == id);

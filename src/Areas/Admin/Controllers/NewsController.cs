@@ -167,6 +167,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id = 0)
         {
             var n = unitOfWork.NewsRepository.GetNewsByID(id);

@@ -78,7 +78,7 @@ namespace MireTec.Areas.Admin.Controllers
             string TiLeTam = form["TiLeTam"];
             string BaoBi = form["BaoBi"];
             string TachMau = form["TachMau"];
-            double Price = form["Price"] == null ? 0 : double.Parse(form["Price"]);
+            double Price = string.IsNullOrEmpty(form["Price"]) ? 0 : double.Parse(form["Price"]);
             string DacTinh = form["DacTinh"];
 
             product.IdCategory = int.Parse(form["Category"]);
@@ -129,7 +129,7 @@ namespace MireTec.Areas.Admin.Controllers
                 string TiLeTam = form["TiLeTam"];
                 string BaoBi = form["BaoBi"];
                 string TachMau = form["TachMau"];
-                double Price = form["Price"] == null ? 0 : double.Parse(form["Price"]);
+                double Price = string.IsNullOrEmpty(form["Price"]) ? 0 : double.Parse(form["Price"]);
                 string DacTinh = form["DacTinh"];
 
 
@@ -276,6 +276,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteImageById(int id)
         {
             ProductImage img = unitOfWork.ProductImageRepository.GetProductImageByID(id);
@@ -292,6 +293,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             List<ProductImage> imgs = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId).ToList();
@@ -312,6 +314,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             DeleteProductImage(id);

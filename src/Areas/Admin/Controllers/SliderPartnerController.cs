@@ -120,6 +120,10 @@ namespace MireTec.Areas.Admin.Controllers
         {
                 var id = int.Parse(form["Id"]);
                 var model = unitOfWork.SliderPartnerRepository.GetSliderPartnerByID(id);
+                if (model == null)
+                {
+                    return HttpNotFound();
+                }
                 model.Title = form["Title"];
                 model.Link = form["Link"];
                 model.Caption = form["Caption"];
@@ -174,6 +178,7 @@ namespace MireTec.Areas.Admin.Controllers
         // POST: /Admin/SliderPartner/Delete/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id = 0)
         {
             SliderPartner sliderpartner = unitOfWork.SliderPartnerRepository.GetSliderPartnerByID(id);

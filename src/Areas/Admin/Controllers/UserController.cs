@@ -332,6 +332,7 @@ namespace MireTec.Areas.Admin.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Delete(int id)
         {
             AlertModel alert;

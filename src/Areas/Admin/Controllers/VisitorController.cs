@@ -30,8 +30,9 @@ namespace MireTec.Areas.Admin.Controllers
             visitor.Today = Listvisitor().Where(p => p.Time.Day == DateTime.Now.Day && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count();
             var yesterday = DateTime.Today.AddDays(-1);
             visitor.Yesterday = Listvisitor().Where(p => p.Time.Date == yesterday).ToList().Count();
-            visitor.Thisweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek && p.Time.Day >= getTimeNow().FirstDaythisWeek && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count();
-            visitor.Lastweek = Listvisitor().Where(p => p.Time.Day <= getTimeNow().LastDaythisWeek - 7 && p.Time.Day >= getTimeNow().FirstDaythisWeek - 7 && p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count();
+            var monday = DateTime.Today.AddDays(getTimeNow().FirstDaythisWeek - DateTime.Today.Day);
+            visitor.Thisweek = Listvisitor().Where(p => p.Time.Date >= monday && p.Time.Date <= monday.AddDays(6)).ToList().Count();
+            visitor.Lastweek = Listvisitor().Where(p => p.Time.Date >= monday.AddDays(-7) && p.Time.Date < monday).ToList().Count();
             visitor.Thismonth = Listvisitor().Where(p => p.Time.Month == DateTime.Now.Month && p.Time.Year == DateTime.Now.Year).ToList().Count();
             var lastMonth = DateTime.Now.AddMonths(-1);
             visitor.Lastmonth = Listvisitor().Where(p => p.Time.Month == lastMonth.Month && p.Time.Year == lastMonth.Year).ToList().Count();
@@ -59,7 +60,7 @@ namespace MireTec.Areas.Admin.Controllers
                     time.DayOfWeek = "Thứ 2";
                     time.FirstDaythisWeek = DateTime.Now.Day;
                     time.LastDaythisWeek = DateTime.Now.Day + 6;
-                    time.FirstDaythisMonth = DateTime.Now.Month;
+                    time.FirstDaythisMonth = 1;
                     break;
 
                 case DayOfWeek.Tuesday:

@@ -529,6 +529,7 @@ namespace MireTec.Areas.Admin.Controllers
         // POST: /Admin/Website/Delete/5
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             // Image files and rows are removed before the listing itself. DeleteProductImage
@@ -539,6 +540,7 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
         }
 
+        [NonAction]
         public void DeleteProductImage(int productId)
         {
             var existing = unitOfWork.ProductImageRepository.GetProductImagesByProductId(productId);
@@ -736,9 +738,12 @@ namespace MireTec.Areas.Admin.Controllers
 
                 var webRequest = (HttpWebRequest) WebRequest.Create(url);
 
-                var sr = new System.IO.StreamReader(webRequest.GetResponse().GetResponseStream());
-                string resultXml = sr.ReadToEnd();
-                sr.Close();
+                string resultXml;
+                using (var response = webRequest.GetResponse())
+                using (var sr = new System.IO.StreamReader(response.GetResponseStream()))
+                {
+                    resultXml = sr.ReadToEnd();
+                }
                 string[] splitHalf = resultXml.Split(':');
 
                 if (splitHalf.Length == 3)
@@ -893,8 +898,7 @@ namespace MireTec.Areas.Admin.Controllers
 
         /// <summary>
         /// The sId request value is the listing id. Bids are ordered by price, highest first.
-        /// Search matches the customer name in lower case (the search text itself is not lowered),
-        /// a dd/MM/yyyy date, or the raw price. Sort column 0 is name, 1 is date, and any other
+        /// Search matches the customer name in lower case, a dd/MM/yyyy date, or the raw price. Sort column 0 is name, 1 is date, and any other
         /// value is price, all compared as strings.
         /// </summary>
         public ActionResult AjaxHandlerOrder(jQueryDataTableParamModel param)
@@ -911,7 +915,7 @@ namespace MireTec.Areas.Admin.Controllers
                     filteredOrder =
                         orders.Where(
                             c =>
-                            c.Customer.Name.ToLower().Contains(param.sSearch) ||
+                            c.Customer.Name.ToLower().Contains(param.sSearch.ToLower()) ||
                             ((c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "").Contains(param.sSearch)) ||
                             ((c.OrderPrice.HasValue ? c.OrderPrice.ToString() : "").Contains(param.sSearch))).
                             OrderByDescending(c => c.OrderPrice);
@@ -923,7 +927,7 @@ namespace MireTec.Areas.Admin.Controllers
 
                 var sortColumnIndex = Convert.ToInt32(Request["iSortCol_0"]);
                 Func<OrderDomainList, string> orderingFunction =
-                    (c => sortColumnIndex == 0 ? c.Customer.Name : (sortColumnIndex == 1 ? c.RegOrder.Value.ToString("dd/MM/yyyy") : c.OrderPrice.ToString()));
+                    (c => sortColumnIndex == 0 ? c.Customer.Name : (sortColumnIndex == 1 ? (c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "") : c.OrderPrice.ToString()));
 
                 var sortDirection = Request["sSortDir_0"];
                 filteredOrder = sortDirection == "asc"
@@ -936,15 +940,15 @@ namespace MireTec.Areas.Admin.Controllers
                              select new[]
                                         {
                                             c.Customer.Name,
-                                            c.RegOrder.Value.ToString("dd/MM/yyyy"),
-                                            c.OrderPrice.Value.ToString("#,###")
+                                            c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "",
+                                            c.OrderPrice.HasValue ? c.OrderPrice.Value.ToString("#,###") : ""
                                         };
 
                 return Json(new
                                 {
                                     sEcho = param.sEcho,
-                                    iTotalRecords = filteredOrder.ToList().Count(),
-                                    iTotalDisplayRecords = 8,
+                                    iTotalRecords = orders.ToList().Count(),
+                                    iTotalDisplayRecords = filteredOrder.ToList().Count(),
                                     aaData = result
                                 }, JsonRequestBehavior.AllowGet);
             }

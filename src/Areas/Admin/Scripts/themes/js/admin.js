@@ -1,5 +1,6 @@
 // Calls of the admin list pages to their JSON actions, without a library.
-// post(url, data, done): sends data (an object) as a form and hands done the parsed answer.
+// post(url, data, done): sends data (an object) as a form, with the layout's anti-forgery token,
+// and hands done the parsed answer.
 function post(url, data, done) {
     var xhr = new XMLHttpRequest();
     xhr.open('POST', url);
@@ -10,6 +11,8 @@ function post(url, data, done) {
         done(answer, xhr.status);
     };
     var body = [];
+    var token = document.querySelector('input[name=__RequestVerificationToken]');
+    if (token && !(token.name in data)) body.push(token.name + '=' + encodeURIComponent(token.value));
     for (var k in data) body.push(encodeURIComponent(k) + '=' + encodeURIComponent(data[k]));
     xhr.send(body.join('&'));
 }
