@@ -898,8 +898,8 @@ namespace MireTec.Areas.Admin.Controllers
 
         /// <summary>
         /// The sId request value is the listing id. Bids are ordered by price, highest first.
-        /// Search matches the customer name in lower case, a dd/MM/yyyy date, or the raw price. Sort column 0 is name, 1 is date, and any other
-        /// value is price, all compared as strings.
+        /// Search matches the customer name in lower case, a dd/MM/yyyy date, or the raw price.
+        /// Sort column 0 is name, 1 is date, and any other value is price, all compared as strings.
         /// </summary>
         public ActionResult AjaxHandlerOrder(jQueryDataTableParamModel param)
         {
