@@ -25,9 +25,9 @@ namespace MireTec.Controllers
             // The whole filtered list is loaded so its count can feed the page total before
             // paging; when catId is non-zero this list is replaced by the category query, and 0
             // means all categories.
-            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type).OrderByDescending(a => a.Id).ToList(); ;
+            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type).OrderByDescending(a => a.Id).ToList();
             if (catId != 0)
-                products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catId).OrderByDescending(a => a.Id).ToList().ToList();
+                products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catId).OrderByDescending(a => a.Id).ToList();
             pageModel.totalPage = Command.PageTotal(products.Count, pageSize);
             // Only the newest active slider entry at position 8 is used as the popup; null when
             // none exists.
@@ -39,7 +39,7 @@ namespace MireTec.Controllers
             }
             else
             {
-                products = products.Take(pageSize).ToList(); ;
+                products = products.Take(pageSize).ToList();
             }
             pageModel.products = products;
             pageModel.pageIndex = pageIndex2;
@@ -81,9 +81,9 @@ namespace MireTec.Controllers
             int pageIndex2 = pageIndex == null ? 0 : ((int)pageIndex) - 1;
             int pageSize = 10;
             PageModel pageModel = new PageModel();
-            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type).OrderByDescending(a => a.Id).ToList(); ;
+            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type).OrderByDescending(a => a.Id).ToList();
             if (catId != 0)
-                products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catId).OrderByDescending(a => a.Id).ToList().ToList();
+                products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catId).OrderByDescending(a => a.Id).ToList();
             pageModel.totalPage = Command.PageTotal(products.Count, pageSize);
             ViewBag.AdsPopup = unitOfWork.SliderPartnerRepository.GetSliderPartners().Where(a => a.Position == 8 && a.Active == true).OrderByDescending(a => a.Id).FirstOrDefault();
             ViewBag.Category = unitOfWork.CategoryRepository.GetCategories().Where(c => c.Active == true && c.Orther != null).OrderBy(c => c.Orther);
@@ -93,7 +93,7 @@ namespace MireTec.Controllers
             }
             else
             {
-                products = products.Take(pageSize).ToList(); ;
+                products = products.Take(pageSize).ToList();
             }
             pageModel.products = products;
             pageModel.pageIndex = pageIndex2;

@@ -42,10 +42,10 @@ namespace MireTec.Controllers
 
         public ActionResult DirectoryDomain(int catid, int? pageIndex, string firstChar, string keyword, string length)
         {
-            int index = pageIndex - 1 == null ? 0 : (int)((int)pageIndex - 1);
+            int index = pageIndex - 1 == null ? 0 : (int)pageIndex - 1;
             int count = 20;
             var page = new PageModel();
-            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catid).OrderByDescending(a => a.Id).ToList().ToList();
+            var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catid).OrderByDescending(a => a.Id).ToList();
 
             //filter
             if (!string.IsNullOrEmpty(firstChar))
@@ -88,7 +88,7 @@ namespace MireTec.Controllers
 
         public PartialViewResult VipDomain(int? pageIndex)
         {
-            int index = pageIndex - 1 == null ? 0 : (int)((int)pageIndex - 1);
+            int index = pageIndex - 1 == null ? 0 : (int)pageIndex - 1;
             int count = 15;
             var page = new PageModel();
             var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.TopType == true).Take(100);
@@ -108,7 +108,7 @@ namespace MireTec.Controllers
 
         public PartialViewResult HotDomain(int? pageIndex)
         {
-            int index = pageIndex - 1 == null ? 0 : (int)((int)pageIndex - 1);
+            int index = pageIndex - 1 == null ? 0 : (int)pageIndex - 1;
             int count = 15;
             var page = new PageModel();
             var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true && a.Type == type && a.IsHot == true).Take(100);
@@ -128,7 +128,7 @@ namespace MireTec.Controllers
 
         public PartialViewResult HotDomainHome(int? pageIndex)
         {
-            int index = pageIndex - 1 == null ? 0 : (int)((int)pageIndex - 1);
+            int index = pageIndex - 1 == null ? 0 : (int)pageIndex - 1;
             int count = 9;
             var page = new PageModel();
             var products = unitOfWork.ProductRepository.GetProducts().Where(a => a.Active == true).OrderByDescending(a => a.Id).Take(81);

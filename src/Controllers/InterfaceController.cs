@@ -62,7 +62,7 @@ namespace MireTec.Controllers
             // The whole category is loaded into memory so the total can be counted before the page
             // is cut.
             var product = unitOfWork.ProductRepository.GetProducts().Where(a => a.Type == type && a.IdCategory == catId)
-                .OrderByDescending(a => a.Id).ToList().ToList();
+                .OrderByDescending(a => a.Id).ToList();
 
             // Total pages are computed from the full filtered count, before paging.
             pageModel.totalPage = Command.PageTotal(product.Count, PageSize);

@@ -20,7 +20,7 @@ namespace MireTec.Controllers
             IEnumerable<News> queryArticle = unitOfWork.NewsRepository.GetNews().
                 Where(a => a.Active == true && a.NewsCategory.Name.toFriendly(100) == name && a.Description != null).
                 OrderByDescending(a => a.DateCreate)
-                .ThenByDescending(a => a.DateUpdate); ;
+                .ThenByDescending(a => a.DateUpdate);
             int SizePage = 20;
             // pageIndex is 1-based from the query string; null gives page 0. For example,
             // pageIndex 3 gives 2, so rows 41 to 60 are shown.
@@ -34,7 +34,7 @@ namespace MireTec.Controllers
                 queryArticle = queryArticle.Skip(pageIndex1 * SizePage).Take(SizePage);
             else queryArticle = queryArticle.Take(SizePage);
             model.NewI = queryArticle;
-            model.pageIndex = (int)pageIndex1;
+            model.pageIndex = pageIndex1;
             // SingleOrDefault returns null when no category name matches, and throws when more
             // than one does.
             model.NewsCategoty = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(a => a.Name.toFriendly(100) == name).SingleOrDefault();
@@ -57,7 +57,7 @@ namespace MireTec.Controllers
             // the array is empty and no articles are shown.
             string[] subCategory = (from a in unitOfWork.NewsCategoryRepository.GetNewsCategories()
                                     where a.Id == 38 && a.Active == true
-                                    select a.Id.ToString()).ToArray(); ;
+                                    select a.Id.ToString()).ToArray();
 
             // At most 6 hot, active articles, newest created first.
             var queryArticle = unitOfWork.NewsRepository.GetNews().

@@ -369,7 +369,7 @@ namespace MireTec.Areas.Admin.Controllers
             product.Age = dm.Age;
             product.Summary = dm.Summary;
             product.Description = dm.Description;
-            product.Type = (int)ProductType.TenMienRaoBan;
+            product.Type = ProductType.TenMienRaoBan;
             product.Viewer = 0;
             product.Active = dm.IsActive;
             product.TopType = dm.TopType;
@@ -487,7 +487,7 @@ namespace MireTec.Areas.Admin.Controllers
                 product.Summary = form["Summary"];
                 product.Description = form["Description"];
                 product.IdCategory = int.Parse(form["Category"]);
-                product.Type = (int) ProductType.TenMienRaoBan;
+                product.Type = ProductType.TenMienRaoBan;
                 // A null view count becomes 0, while an existing count is kept.
                 product.Viewer = product.Viewer == null ? 0 : product.Viewer;
                 // This check runs after the fields have been assigned to the tracked entity, but

@@ -119,7 +119,7 @@ namespace MireTec.Areas.Admin.Controllers
             if (Session["User"] != null)
             {
                 // Logout account
-                var userModel = (UserModel)Session["User"]; ;
+                var userModel = (UserModel)Session["User"];
                 var user = unitOfWork.UserRepository.GetUserByID(userModel.Id);
                 user.LastOnlineAt = DateTime.Now;
                 user.UserState = 0;

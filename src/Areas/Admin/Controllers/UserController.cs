@@ -33,7 +33,7 @@ namespace MireTec.Areas.Admin.Controllers
                     if (user.UserState == (int)EntUser.UserState.INLINE)
                     {
                         var spanMins = (DateTime.Now - user.LastOnlineAt.Value).TotalMinutes;
-                        if (spanMins >= (double)(30)) user.UserState = (int)EntUser.UserState.OFFLINE;
+                        if (spanMins >= 30) user.UserState = (int)EntUser.UserState.OFFLINE;
                         else user.UserState = user.UserState;
                     }
                     else
