@@ -39,24 +39,24 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 // Only Type 1 products, the for-sale listings, are shown. A cateId of -1 means
                 // every category.
-                domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1);
+                domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == ProductType.TenMienRaoBan) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == ProductType.TenMienRaoBan);
                 // feetype 1, 2 and 3 narrow the list to top, VIP or hot placements. Any other
                 // value keeps the full list.
                 if (feetype == 1)
                 {
-                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.TopType == true);
+                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == ProductType.TenMienRaoBan && p.TopType == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == ProductType.TenMienRaoBan && p.TopType == true);
                 }
                 if (feetype == 2)
                 {
-                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsVip == true);
+                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == ProductType.TenMienRaoBan && p.IsVip == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == ProductType.TenMienRaoBan && p.IsVip == true);
                 }
                 if (feetype == 3)
                 {
-                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 1 && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 1 && p.IsHot == true);
+                    domains = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == ProductType.TenMienRaoBan && p.IsHot == true) : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == ProductType.TenMienRaoBan && p.IsHot == true);
                 }
 
                 var isNew = unitOfWork.ProductRepository.GetProducts().Any(
-                       p => p.Type == 1 && (p.IdCustomer != null || p.CreateBy != 1) &&
+                       p => p.Type == ProductType.TenMienRaoBan && (p.IdCustomer != null || p.CreateBy != 1) &&
                            (p.IsView == null || p.IsView == false));
 
               
@@ -293,7 +293,7 @@ namespace MireTec.Areas.Admin.Controllers
                     }
                     // check tenmien nếu trùng 
                     var isProduct = unitOfWork.ProductRepository.GetProducts().Any(
-                        p => p.DomainName == domainName && p.Type == 1);
+                        p => p.DomainName == domainName && p.Type == ProductType.TenMienRaoBan);
                     if (isProduct)
                     {
                         TempData["error"] = "Đã tồn tại tên miền: <b>" + HttpUtility.HtmlEncode(domainName) + "</b>";
@@ -472,7 +472,7 @@ namespace MireTec.Areas.Admin.Controllers
                 // The product's own Id is excluded, so keeping an unchanged name is not reported
                 // as a duplicate.
                 var isProduct = unitOfWork.ProductRepository.GetProducts().Any(
-                    p => p.DomainName == domainName && p.Id != productId && p.Type == 1);
+                    p => p.DomainName == domainName && p.Id != productId && p.Type == ProductType.TenMienRaoBan);
                 if (isProduct)
                 {
                     TempData["error"] = "Tên miền đã tồn tại";
@@ -580,7 +580,7 @@ namespace MireTec.Areas.Admin.Controllers
             // "New" means a for-sale product added by a customer, or by a creator other than Id 1,
             // that has not yet been viewed. Index uses the same filter for ViewBag.CheckNew.
             var products = unitOfWork.ProductRepository.GetProducts().Where(
-                    p => p.Type == 1 && (p.IdCustomer != null || p.CreateBy != 1) &&
+                    p => p.Type == ProductType.TenMienRaoBan && (p.IdCustomer != null || p.CreateBy != 1) &&
                         (p.IsView == null || p.IsView == false));
             if(products.ToList().Count > 0)
             {
@@ -840,15 +840,15 @@ namespace MireTec.Areas.Admin.Controllers
                 dm.DomainName = domainName;
                 // Only the date that matches the record's type is read from the form. The other
                 // date field is left as stored.
-                if(dm.Type == 1)
+                if(dm.Type == (int)DomainType.NewReg)
                 {
                     dm.RegisterDate = DateTime.Parse(form["RegisterDate"]);
                 }else
-                    if(dm.Type == 2)
+                    if(dm.Type == (int)DomainType.ExpiredDomain)
                     {
                         dm.ExpiredDate = DateTime.Parse(form["ExpiredDate"]);
                     } else
-                        if (dm.Type == 3)
+                        if (dm.Type == (int)DomainType.FreeDomain)
                         {
                             dm.ExpiredDate = DateTime.Parse(form["ExpiredDate"]);
                         }

@@ -89,7 +89,7 @@ namespace MireTec.Areas.Admin.Controllers
                         // start session
                         user.OnlineAt = DateTime.Now;
                         user.LastOnlineAt = DateTime.Now;
-                        user.UserState = 1;
+                        user.UserState = (int)EntUser.UserState.INLINE;
                         unitOfWork.UserRepository.UpdateUser(user);
                         unitOfWork.UserRepository.Save();
                         // end session
@@ -122,7 +122,7 @@ namespace MireTec.Areas.Admin.Controllers
                 var userModel = (UserModel)Session["User"];
                 var user = unitOfWork.UserRepository.GetUserByID(userModel.Id);
                 user.LastOnlineAt = DateTime.Now;
-                user.UserState = 0;
+                user.UserState = (int)EntUser.UserState.OFFLINE;
                 unitOfWork.UserRepository.UpdateUser(user);
                 unitOfWork.UserRepository.Save();
                 // Logout account
