@@ -94,19 +94,19 @@ namespace MireTec.Controllers
 
         public ActionResult Footer()
         {
-            var c1 = unitOfWork.ModuleRepository.GetModuleByID(2);
-            var c2 = unitOfWork.ModuleRepository.GetModuleByID(3);
+            var column1 = unitOfWork.ModuleRepository.GetModuleByID(2);
+            var column2 = unitOfWork.ModuleRepository.GetModuleByID(3);
 
-            ViewBag.result2 = c2;   
+            ViewBag.result2 = column2;   
             // News from category 3 or any of its direct children, capped at 6.
-            var result = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent==3 || a.IdCategory==3).Take(6);
-            ViewBag.resultabout = result;
+            var about = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent==3 || a.IdCategory==3).Take(6);
+            ViewBag.resultabout = about;
 
-            var re = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(a => a.IdParent == 1).Take(6);
-            ViewBag.resultblog = re;
-            var re1 = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent==2 || a.IdCategory==2).Take(6);
-            ViewBag.resultquestion = re1;
-            return View(c1);
+            var blogCategories = unitOfWork.NewsCategoryRepository.GetNewsCategories().Where(a => a.IdParent == 1).Take(6);
+            ViewBag.resultblog = blogCategories;
+            var questions = unitOfWork.NewsRepository.GetNews().Where(a => a.NewsCategory.IdParent==2 || a.IdCategory==2).Take(6);
+            ViewBag.resultquestion = questions;
+            return View(column1);
         }
 
         public ActionResult Online()

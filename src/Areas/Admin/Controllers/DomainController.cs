@@ -778,8 +778,8 @@ namespace MireTec.Areas.Admin.Controllers
             }
             // Paging happens after filtering and sorting. iDisplayStart is the row offset and
             // iDisplayLength is the page size.
-            var displayedCompanies = domains.Skip(param.iDisplayStart).Take(param.iDisplayLength);
-            var result = from c in displayedCompanies
+            var displayedDomains = domains.Skip(param.iDisplayStart).Take(param.iDisplayLength);
+            var result = from c in displayedDomains
                          select new[]
                     {
                                        "<input type='checkbox' name='IsChecked' id='check-"+c.Id+"' class='IsChecked'>" ,
@@ -955,11 +955,11 @@ namespace MireTec.Areas.Admin.Controllers
             
             // The product id comes from the sId request value, not from the bound model. Offers
             // are listed with the highest price first.
-            var allDomain = unitOfWork.OrderDomainListRepository.GetOderDomainListByProductID(int.Parse(Request["sId"])).OrderByDescending(c => c.OrderPrice);
-            IEnumerable<OrderDomainList> domains;
+            var orders = unitOfWork.OrderDomainListRepository.GetOderDomainListByProductID(int.Parse(Request["sId"])).OrderByDescending(c => c.OrderPrice);
+            IEnumerable<OrderDomainList> filteredOrder;
             if (!string.IsNullOrEmpty(param.sSearch))
             {
-                domains = allDomain.Where(c =>
+                filteredOrder = orders.Where(c =>
                     c.Customer.Name.ToLower().Contains(param.sSearch.ToLower()) ||
                     (c.RegOrder.HasValue ? c.RegOrder.Value.ToString("dd/MM/yyyy") : "").Contains(param.sSearch) ||
                      (c.OrderPrice.HasValue ? c.OrderPrice.ToString() : "").Contains(param.sSearch)
@@ -969,7 +969,7 @@ namespace MireTec.Areas.Admin.Controllers
             }
             else
             {
-                domains = allDomain;
+                filteredOrder = orders;
             }
             var sortColumnIndex = Convert.ToInt32(Request["iSortCol_0"]);
 
@@ -981,12 +981,12 @@ namespace MireTec.Areas.Admin.Controllers
             var sortDirection = Request["sSortDir_0"];
 
             // Sorting always runs here. Any direction other than "asc" sorts descending.
-            domains = sortDirection == "asc"
-                           ? domains.OrderBy(orderingFunction)
-                           : domains.OrderByDescending(orderingFunction);
+            filteredOrder = sortDirection == "asc"
+                           ? filteredOrder.OrderBy(orderingFunction)
+                           : filteredOrder.OrderByDescending(orderingFunction);
 
-            var displayedCompanies = domains.Skip(param.iDisplayStart).Take(param.iDisplayLength);
-            var result = from c in displayedCompanies
+            var displayedOrders = filteredOrder.Skip(param.iDisplayStart).Take(param.iDisplayLength);
+            var result = from c in displayedOrders
                          select new[]
                     {
                                      HttpUtility.HtmlEncode(c.Customer.Name),
@@ -998,8 +998,8 @@ namespace MireTec.Areas.Admin.Controllers
             var x = new
             {
                 sEcho = param.sEcho,
-                iTotalRecords = allDomain.ToList().Count(),
-                iTotalDisplayRecords = domains.ToList().Count(),
+                iTotalRecords = orders.ToList().Count(),
+                iTotalDisplayRecords = filteredOrder.ToList().Count(),
                 aaData = result
             };
             return Json(x, JsonRequestBehavior.AllowGet);

@@ -38,16 +38,16 @@ namespace MireTec.Areas.Admin.Controllers
                 // Type 2 marks the entries handled by this controller. A cateId of -1 means all
                 // categories. A feetype of 1 filters by TopType, 2 by VIP and 3 by Hot. Any other
                 // value, including the default 0, leaves the list unfiltered.
-                var lstType = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2)
+                var listProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2)
                     : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2);
                 if (feetype == 1)
-                    lstType = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.TopType == true)
+                    listProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.TopType == true)
                         : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.TopType == true);
                 if (feetype == 2)
-                    lstType = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsVip == true)
+                    listProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsVip == true)
                         : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.IsVip == true);
                 if (feetype == 3)
-                    lstType = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsHot == true)
+                    listProduct = cateId == -1 ? unitOfWork.ProductRepository.GetProducts().Where(p => p.Type == 2 && p.IsHot == true)
                         : unitOfWork.ProductRepository.GetProducts(cateId).Where(p => p.Type == 2 && p.IsHot == true);
 
                 // An unseen submission is a Type 2 entry that has a customer id or was created by
@@ -62,7 +62,7 @@ namespace MireTec.Areas.Admin.Controllers
                 ViewBag.CheckNew = check;
 
                 ViewBag.CateId = cateId;
-                return View(lstType);
+                return View(listProduct);
             }
             catch (Exception e)
             {
@@ -77,8 +77,8 @@ namespace MireTec.Areas.Admin.Controllers
 
         public ActionResult Details(int id = 0)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
@@ -86,14 +86,14 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 // Opening an entry counts as seeing it, so it no longer adds to the new-submission
                 // badge.
-                if (type.IsView == null || type.IsView == false)
+                if (product.IsView == null || product.IsView == false)
                 {
-                    type.IsView = true;
-                    unitOfWork.ProductRepository.UpdateProduct(type);
+                    product.IsView = true;
+                    unitOfWork.ProductRepository.UpdateProduct(product);
                     unitOfWork.ProductRepository.Save();
                 }
 
-                return View(type);
+                return View(product);
             }
         }
 
@@ -117,7 +117,7 @@ namespace MireTec.Areas.Admin.Controllers
             // Price keeps only the part before the first dot and drops the commas. For example,
             // "1,250.75" becomes "1,250", then "1250", then 1250. Any fraction is discarded, and
             // an empty field gives 0.
-            Product type = new Product
+            Product product = new Product
             {
                 Name = form["Name"].Trim(),
                 IdCategory = int.Parse(form["Category"]),
@@ -138,8 +138,8 @@ namespace MireTec.Areas.Admin.Controllers
                 DateUpdate = DateTime.Now,
                 UpdateBy = userInfo.Id
             };
-            unitOfWork.ProductRepository.InsertProduct(type);
-            // Save first so the database assigns type.Id, because the image folder path and the
+            unitOfWork.ProductRepository.InsertProduct(product);
+            // Save first so the database assigns product.Id, because the image folder path and the
             // ProductImage row both need that id.
             unitOfWork.ProductRepository.Save();
 
@@ -155,18 +155,18 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         // Pictures live in a folder named after the product id, so each product's
                         // files stay separate.
-                        string filePath = Server.MapPath("~/Images/interface/" + type.Id + "/");
+                        string filePath = Server.MapPath("~/Images/interface/" + product.Id + "/");
                         string fileName = Command.GetNameImage(file);
                         Command.SaveImage(filePath, fileName, file, "product");
-                        ProductImage productTypeImage = new ProductImage
+                        ProductImage productImage = new ProductImage
                         {
                             Image = fileName,
                             Active = true,
-                            IdProduct = type.Id,
+                            IdProduct = product.Id,
                             DateCreate = DateTime.Now,
                             DateUpdate = DateTime.Now
                         };
-                        unitOfWork.ProductImageRepository.InsertProductImage(productTypeImage);
+                        unitOfWork.ProductImageRepository.InsertProductImage(productImage);
                         unitOfWork.ProductTypeRepository.Save();
                     }
                 }
@@ -184,18 +184,18 @@ namespace MireTec.Areas.Admin.Controllers
 
         public ActionResult Edit(int id)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
             else
             {
                 // Opening the edit form marks the entry as seen in the same way that Details does.
-                if (type.IsView == null || type.IsView == false)
+                if (product.IsView == null || product.IsView == false)
                 {
-                    type.IsView = true;
-                    unitOfWork.ProductRepository.UpdateProduct(type);
+                    product.IsView = true;
+                    unitOfWork.ProductRepository.UpdateProduct(product);
                     unitOfWork.ProductRepository.Save();
                 }
                 IEnumerable<Category> categorys = unitOfWork.CategoryRepository.GetCategories();
@@ -204,7 +204,7 @@ namespace MireTec.Areas.Admin.Controllers
                 var productImage = unitOfWork.ProductImageRepository.GetProductImagesByProductId(id).SingleOrDefault();
                 ViewBag.ProductImage = productImage;
                 ViewBag.Categories = categorys;
-                return View(type);
+                return View(product);
             }
         }
 
@@ -218,20 +218,20 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 UserModel userInfo = (UserModel)Session["User"];
                 int id = int.Parse(form["Id"]);
-                Product type = unitOfWork.ProductRepository.GetProductByID(id);
-                type.Name = form["Name"];
-                type.Price = string.IsNullOrEmpty(form["Price"])
+                Product product = unitOfWork.ProductRepository.GetProductByID(id);
+                product.Name = form["Name"];
+                product.Price = string.IsNullOrEmpty(form["Price"])
                     ? 0
                     : double.Parse(form["Price"].Split('.')[0].Replace(",", ""));
-                type.Summary = form["Summary"];
-                type.Description = form["Description"];
-                type.IdCategory = int.Parse(form["Category"]);
+                product.Summary = form["Summary"];
+                product.Description = form["Description"];
+                product.IdCategory = int.Parse(form["Category"]);
                 // A null Viewer count is normalised to 0. Existing counts are kept.
-                type.Viewer = type.Viewer == null ? 0 : type.Viewer;
+                product.Viewer = product.Viewer == null ? 0 : product.Viewer;
                 // Type is forced back to 2 so that an edited entry stays in this catalogue.
-                type.Type = 2;
-                type.DateUpdate = DateTime.Now;
-                type.UpdateBy = userInfo.Id;
+                product.Type = 2;
+                product.DateUpdate = DateTime.Now;
+                product.UpdateBy = userInfo.Id;
                 // Without an upload, the current picture and its row are left unchanged.
                 if (files != null)
                 {
@@ -252,7 +252,7 @@ namespace MireTec.Areas.Admin.Controllers
                                 {
                                     Image = image,
                                     Active = true,
-                                    IdProduct = type.Id,
+                                    IdProduct = product.Id,
                                     DateCreate = DateTime.Now,
                                     DateUpdate = DateTime.Now
                                 };
@@ -279,7 +279,7 @@ namespace MireTec.Areas.Admin.Controllers
                 }
                 // The product update is saved in the same step as any image row inserted or
                 // updated above.
-                unitOfWork.ProductRepository.UpdateProduct(type);
+                unitOfWork.ProductRepository.UpdateProduct(product);
                 unitOfWork.ProductRepository.Save();
                 return RedirectToAction("Index");
             }
@@ -308,7 +308,7 @@ namespace MireTec.Areas.Admin.Controllers
         public ActionResult IsView(bool isView)
         {
             // Uses the same unseen-submission test as Index.
-            IEnumerable<Product> types = unitOfWork.ProductRepository.GetProducts()
+            IEnumerable<Product> products = unitOfWork.ProductRepository.GetProducts()
                 .Where(p =>
                     p.Type == 2
                     && (p.IdCustomer != null || p.CreateBy != 1)
@@ -316,9 +316,9 @@ namespace MireTec.Areas.Admin.Controllers
                 );
             // Each entry is saved on its own, so entries saved before a failure stay marked. An
             // empty set skips straight to the reply.
-            if (types.ToList().Count > 0)
+            if (products.ToList().Count > 0)
             {
-                foreach (var item in types.ToList())
+                foreach (var item in products.ToList())
                 {
                     item.IsView = true;
                     unitOfWork.ProductRepository.UpdateProduct(item);
@@ -340,8 +340,8 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult IsVip(int id)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
@@ -349,11 +349,11 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 // A null flag counts as off, so the first toggle always sets it to true. The reply
                 // is the CSS class string the button should take next.
-                type.IsVip = type.IsVip == null ? true : !type.IsVip;
-                unitOfWork.ProductRepository.UpdateProduct(type);
+                product.IsVip = product.IsVip == null ? true : !product.IsVip;
+                unitOfWork.ProductRepository.UpdateProduct(product);
                 unitOfWork.ProductRepository.Save();
 
-                return type.IsVip == true
+                return product.IsVip == true
                     ? Json("IsVip btn btn-danger btn-circle")
                     : Json("IsVip btn btn-default btn-circle");
             }
@@ -362,19 +362,19 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult TopType(int id)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
             else
             {
                 // Same toggle rule as IsVip: null becomes true, and the reply is the button class.
-                type.TopType = type.TopType == null ? true : !type.TopType;
-                unitOfWork.ProductRepository.UpdateProduct(type);
+                product.TopType = product.TopType == null ? true : !product.TopType;
+                unitOfWork.ProductRepository.UpdateProduct(product);
                 unitOfWork.ProductRepository.Save();
 
-                return type.TopType == true
+                return product.TopType == true
                     ? Json("TopType btn btn-info btn-circle")
                     : Json("TopType btn btn-default btn-circle");
             }
@@ -383,19 +383,19 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult IsHot(int id)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
             else
             {
                 // Same toggle rule as IsVip: null becomes true, and the reply is the button class.
-                type.IsHot = type.IsHot == null ? true : !type.IsHot;
-                unitOfWork.ProductRepository.UpdateProduct(type);
+                product.IsHot = product.IsHot == null ? true : !product.IsHot;
+                unitOfWork.ProductRepository.UpdateProduct(product);
                 unitOfWork.ProductRepository.Save();
 
-                return type.IsHot == true
+                return product.IsHot == true
                     ? Json("IsHot btn btn-warning btn-circle")
                     : Json("IsHot btn btn-default btn-circle");
             }
@@ -404,19 +404,19 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult Active(int id)
         {
-            Product type = unitOfWork.ProductRepository.GetProductByID(id);
-            if (type == null)
+            Product product = unitOfWork.ProductRepository.GetProductByID(id);
+            if (product == null)
             {
                 return HttpNotFound();
             }
             else
             {
                 // Same toggle rule as IsVip: null becomes true, and the reply is the button class.
-                type.Active = type.Active == null ? true : !type.Active;
-                unitOfWork.ProductRepository.UpdateProduct(type);
+                product.Active = product.Active == null ? true : !product.Active;
+                unitOfWork.ProductRepository.UpdateProduct(product);
                 unitOfWork.ProductRepository.Save();
 
-                return type.Active == true
+                return product.Active == true
                     ? Json("status btn btn-success btn-circle")
                     : Json("status btn btn-default btn-circle");
             }
@@ -432,17 +432,17 @@ namespace MireTec.Areas.Admin.Controllers
 
         public JsonResult SaveSort(int id, int? sort)
         {
-            var type = unitOfWork.ProductRepository.GetProductByID(id);
+            var product = unitOfWork.ProductRepository.GetProductByID(id);
             // A null sort clears the stored order. The stored value is returned so the page can
             // show what was kept.
-            type.Sort = null;
+            product.Sort = null;
             if (sort != null)
             {
-                type.Sort = sort;
+                product.Sort = sort;
             }
-            unitOfWork.ProductRepository.UpdateProduct(type);
+            unitOfWork.ProductRepository.UpdateProduct(product);
             unitOfWork.ProductRepository.Save();
-            return Json(type.Sort);
+            return Json(product.Sort);
         }
 
         [HttpPost]

@@ -125,10 +125,10 @@ namespace MireTec.Areas.Admin.Controllers
         // Footer
         public ActionResult Footer()
         {
-            var result1 = unitOfWork.ModuleRepository.GetModuleByID(2);
-            var result2 = unitOfWork.ModuleRepository.GetModuleByID(3);
-            ViewBag.result2 = result2;
-            return View(result1);
+            var column1 = unitOfWork.ModuleRepository.GetModuleByID(2);
+            var column2 = unitOfWork.ModuleRepository.GetModuleByID(3);
+            ViewBag.result2 = column2;
+            return View(column1);
         }
         [ValidateInput(false)]
         [HttpPost]

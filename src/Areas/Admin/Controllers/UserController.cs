@@ -297,8 +297,8 @@ namespace MireTec.Areas.Admin.Controllers
         bool UserChangePass(string oldPass, string newPass)
         {
             string OldPassword = Command.EncryptString(oldPass);
-            var user1 = (UserModel)Session["User"];
-            var user = unitOfWork.UserRepository.GetUserByUsername(user1.Username);
+            var thisuser = (UserModel)Session["User"];
+            var user = unitOfWork.UserRepository.GetUserByUsername(thisuser.Username);
             if (user.Password == OldPassword)
             {
                 newPass = Command.EncryptString(newPass);
@@ -337,9 +337,9 @@ namespace MireTec.Areas.Admin.Controllers
         {
             AlertModel alert;
 
-            var user1 = (UserModel)Session["User"];
+            var thisuser = (UserModel)Session["User"];
 
-            if (id == user1.Id)
+            if (id == thisuser.Id)
             {
                 alert = new AlertModel();
                 alert.result = false;

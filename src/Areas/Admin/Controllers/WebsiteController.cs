@@ -416,15 +416,15 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public ActionResult IsView(bool isView)
         {
-            var IisView =
+            var products =
                 unitOfWork.ProductRepository.GetProducts().Where(
                     p => p.Type == 3 && (p.IdCustomer.HasValue || p.CreateBy != 1) && (!p.IsView.HasValue || p.IsView == false));
 
             // Save runs once per listing, so a failure part-way leaves earlier listings marked as
             // seen.
-            if (IisView.ToList().Count > 0)
+            if (products.ToList().Count > 0)
             {
-                foreach (var product in IisView.ToList())
+                foreach (var product in products.ToList())
                 {
                     product.IsView = true;
                     unitOfWork.ProductRepository.UpdateProduct(product);
@@ -707,7 +707,7 @@ namespace MireTec.Areas.Admin.Controllers
                     xEle = XDocument.Load(reader);
                 }
 
-                string citive = xEle.Descendants("POPULARITY").Select(node => node.Attribute("TEXT").Value).
+                string popularityText = xEle.Descendants("POPULARITY").Select(node => node.Attribute("TEXT").Value).
                     FirstOrDefault();
 
                 string text = xEle.Descendants("COUNTRY").Select(node => node.Attribute("RANK").Value).FirstOrDefault
@@ -934,9 +934,9 @@ namespace MireTec.Areas.Admin.Controllers
                                     ? filteredOrder.OrderBy(orderingFunction)
                                     : filteredOrder.OrderByDescending(orderingFunction);
 
-                var displayedCompanies =
+                var displayedOrders =
                     filteredOrder.Skip(param.iDisplayStart).Take(param.iDisplayLength);
-                var result = from c in displayedCompanies
+                var result = from c in displayedOrders
                              select new[]
                                         {
                                             c.Customer.Name,
