@@ -47,7 +47,6 @@ namespace MireTec.Controllers
             {
                 return HttpNotFound();
             }
-            var Newselse = unitOfWork.NewsRepository.GetNews().Where(a => a.Id != tipId).OrderByDescending(a=>a.Id).Take(5);
             return View(queryArticle);
         }
 

@@ -168,7 +168,7 @@ namespace MireTec.Controllers
                 if (!Int32.TryParse(strRank, out rank_alexa))
                     rank_alexa = -1;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return -1;
             }
@@ -207,7 +207,7 @@ namespace MireTec.Controllers
                 if (pieces.Length == 3)
                     Rank = int.Parse(pieces[2]);
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 

@@ -173,7 +173,6 @@ namespace MireTec.Areas.Admin.Controllers
                 dm.IsVip = form["IsVip"] == "on";
                 dm.IsHot = form["IsHot"] == "on";
                 dm.IsActive = form["Active"] == "on";
-                var registerDate = form["RegisterDate"];
                 // An absent field is null rather than "", so DateTime.Parse throws and the request
                 // ends in the catch block.
                 if(form["RegisterDate"]!="")
@@ -598,8 +597,7 @@ namespace MireTec.Areas.Admin.Controllers
             al.result = true;
             al.alert = "Đã xem";
             al.html = "<label class='label label-success'>" + al.alert + "</label>";
-            var r = Json(al, JsonRequestBehavior.AllowGet);
-            return r;
+            return Json(al, JsonRequestBehavior.AllowGet);
         }
        
         [HttpPost]

@@ -64,7 +64,7 @@ namespace MireTec.Areas.Admin.Controllers
                 ViewBag.CateId = cateId;
                 return View(listProduct);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Any failure while building the list sends the user to the admin home page
                 // instead of showing an error.

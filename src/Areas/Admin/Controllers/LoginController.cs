@@ -74,7 +74,6 @@ namespace MireTec.Areas.Admin.Controllers
                  var userModel = new UserModel(user);
                  if (userModel.IsActive == true)
                     {
-                        var Pass = Command.DecryptString(userModel.Password); 
                         // Save to session
                         Session.Clear();
                         Session["User"] = userModel;

@@ -38,7 +38,7 @@ namespace MireTec.Areas.Admin.Controllers
                 ViewBag.CateId = cateId;
                 return View(model);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return RedirectToAction("Index", "Home");
             }

@@ -42,7 +42,6 @@ namespace MireTec.Areas.Admin.Controllers
         [HttpPost]
         public JsonResult UpdateName(FormCollection form)
         {
-            string name = form["name"];
             string value = form["value"];
             int pk = int.Parse(form["pk"]);
 
