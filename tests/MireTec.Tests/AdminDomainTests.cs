@@ -13,8 +13,8 @@ using Xunit;
 namespace MireTec.Tests
 {
     /// <summary>
-    /// The admin products (A10), domains for sale (A11), and the domain warehouse with the offers
-    /// on a domain (A12), through their controllers and the real UnitOfWork.
+    /// The admin products, domains for sale, and the domain warehouse with the offers on a
+    /// domain, through their controllers and the real UnitOfWork.
     /// </summary>
     [Collection("Site")]
     public class AdminDomainTests
@@ -86,9 +86,9 @@ namespace MireTec.Tests
         [Fact]
         public void Product_is_created_with_its_packed_description_read_back_edited_and_listed()
         {
-            var created = (RedirectResult)Products().Create(new Product { Name = "h8a-gao", IsNew = true }, "save",
+            var created = (RedirectResult)Products().Create(new Product { Name = "test-gao", IsNew = true }, "save",
                 Form(Packed.Concat(new object[] { "Category", 3, "ProductType", 4, "Price", "25000" }).ToArray()));
-            var id = Convert.ToInt32(Site.Sql("SELECT \"Id\" FROM \"Product\" WHERE \"Name\" = 'h8a-gao'"));
+            var id = Convert.ToInt32(Site.Sql("SELECT \"Id\" FROM \"Product\" WHERE \"Name\" = 'test-gao'"));
             Assert.Equal("Edit/" + id + "#Image", created.Url);
             var p = Row(id);
             Assert.Equal("ST25|Sóc Trăng|14%|5%|Bao 50kg|Có|25000|Thơm", p.Description);
@@ -99,10 +99,10 @@ namespace MireTec.Tests
             Assert.Equal(new[] { "ST25", "Sóc Trăng", "25000", "Thơm" }, new[] { info.GiongLua, info.VungTrong, info.Price, info.DacTinh });
 
             // The edit form posts back, as hidden fields, the values it does not edit.
-            p.Name = "h8a-gao sửa";
+            p.Name = "test-gao sửa";
             Products().Edit(p, Form("GiongLua", "ST24", "DacTinh", "Dẻo", "Category", 2, "ProductType", 4, "Price", "27000"));
             p = Row(id);
-            Assert.Equal("h8a-gao sửa", p.Name);
+            Assert.Equal("test-gao sửa", p.Name);
             Assert.Equal("ST24||||||27000|Dẻo", p.Description);
             Assert.True(p.Active == true && p.IsHot == true && p.IdCategory == 2);
             // A price left blank is 0, on create and on edit.
@@ -113,14 +113,14 @@ namespace MireTec.Tests
             Assert.Empty(Ids(Products().Index(3)));
             Assert.Equal(id, ((Product)((ViewResult)Products().Details(id)).Model).Id);
             Assert.IsType<HttpNotFoundResult>(Products().Details(9999));
-            Products().Create(new Product { Name = "h8a-gao 2" }, "save", Form("Category", 3, "ProductType", 4, "Price", ""));
-            Assert.Equal(0d, Convert.ToDouble(Site.Sql("SELECT \"Price\" FROM \"Product\" WHERE \"Name\" = 'h8a-gao 2'")));
+            Products().Create(new Product { Name = "test-gao 2" }, "save", Form("Category", 3, "ProductType", 4, "Price", ""));
+            Assert.Equal(0d, Convert.ToDouble(Site.Sql("SELECT \"Price\" FROM \"Product\" WHERE \"Name\" = 'test-gao 2'")));
         }
 
         [Fact]
         public void Product_images_are_uploaded_made_avatar_and_deleted_with_their_files_and_the_product_delete_is_soft()
         {
-            var id = Site.AddProduct(4, "h8a-gao");
+            var id = Site.AddProduct(4, "test-gao");
             web.Files.Add(new FakeFile("a.png", Site.Png));
             web.Files.Add(new FakeFile("b.png", Site.Png));
             Assert.Equal(true, Json(Products().Upload(id, web.Files)));
@@ -146,23 +146,23 @@ namespace MireTec.Tests
         [Fact]
         public void Domain_is_created_with_an_image_listed_edited_seen_and_deleted_with_its_files()
         {
-            var result = (RedirectToRouteResult)Domains().Create(Form("DomainName", " h8a-x.com ", "Name", "H8a X", "Age", "3", "Price", "1,500,000",
+            var result = (RedirectToRouteResult)Domains().Create(Form("DomainName", " test-x.com ", "Name", "Test X", "Age", "3", "Price", "1,500,000",
                 "AuctionPrice", "500,000.75", "Summary", "s", "Description", "d", "Category", 2, "TopType", "on", "Active", "on",
                 "RegisterDate", "", "ExpiredDate", "", "ExpiredDate1", ""), Upload("logo.png"));
             Assert.Equal("Index", result.RouteValues["action"]);
             var id = Ids(Domains().Index(2)).Single();
             var p = Row(id);
-            Assert.Equal("h8a-x.com", p.DomainName);
+            Assert.Equal("test-x.com", p.DomainName);
             Assert.Equal(new double?[] { 1500000, 500000 }, new[] { p.Price, p.AuctionPrice });
             Assert.True(p.Type == 1 && p.TopType == true && p.IsVip == false && p.Active == true && p.CreateBy == 1 && p.Viewer == 0);
             Assert.Equal(Copies(Images(id).Single().Image), Files("domain", id));
 
             var edit = (ViewResult)Domains().Edit(id);
             Assert.Equal(Images(id).Single().Id, ((ProductImage)edit.ViewBag.ProductImage).Id);
-            Domains().Edit(Form("Id", id, "DomainName", "h8a-y.com", "Name", "H8a Y", "Age", "", "Price", "2000000", "AuctionPrice", "700000",
+            Domains().Edit(Form("Id", id, "DomainName", "test-y.com", "Name", "Test Y", "Age", "", "Price", "2000000", "AuctionPrice", "700000",
                 "Summary", "", "Description", "", "Category", 1), Upload("new.png"));
             p = Row(id);
-            Assert.True(p.DomainName == "h8a-y.com" && p.IdCategory == 1 && p.AuctionPrice == 700000 && p.UpdateBy == 1 && p.IsView == true);
+            Assert.True(p.DomainName == "test-y.com" && p.IdCategory == 1 && p.AuctionPrice == 700000 && p.UpdateBy == 1 && p.IsView == true);
             Assert.StartsWith("new-", Images(id).Single().Image);
             Assert.Equal(Copies(Images(id).Single().Image), Files("domain", id));
             Assert.Equal(id, ((Product)((ViewResult)Domains().Details(id)).Model).Id);
@@ -176,10 +176,10 @@ namespace MireTec.Tests
         [Fact]
         public void Domain_list_filters_by_category_and_fee_type()
         {
-            var top = Site.AddProduct(1, "h8a-top.com");
-            var vip = Site.AddProduct(1, "h8a-vip.com");
-            var hot = Site.AddProduct(1, "h8a-hot.com", 2);
-            Site.AddProduct(3, "h8a-web.com");
+            var top = Site.AddProduct(1, "test-top.com");
+            var vip = Site.AddProduct(1, "test-vip.com");
+            var hot = Site.AddProduct(1, "test-hot.com", 2);
+            Site.AddProduct(3, "test-web.com");
             Site.Sql("UPDATE \"Product\" SET \"TopType\" = \"Id\" = @p0, \"IsVip\" = \"Id\" = @p1, \"IsHot\" = true", top, vip);
             Site.Sql("UPDATE \"Product\" SET \"IsHot\" = false WHERE \"Id\" <> @p0", hot);
             Assert.Equal(new[] { top, vip, hot }, Ids(Domains().Index(-1, 0)));
@@ -195,20 +195,20 @@ namespace MireTec.Tests
         [Fact]
         public void A_post_by_a_customer_or_another_user_is_new_until_seen()
         {
-            Site.AddProduct(1, "h8a-mine.com");
-            Site.AddProduct(3, "h8a-web.com", createBy: null, customer: 5);
+            Site.AddProduct(1, "test-mine.com");
+            Site.AddProduct(3, "test-web.com", createBy: null, customer: 5);
             Assert.False(CheckNew());
-            var customer = Site.AddProduct(1, "h8a-c.com", createBy: null, customer: 5);
+            var customer = Site.AddProduct(1, "test-c.com", createBy: null, customer: 5);
             Assert.True(CheckNew());
             Domains().Details(customer);
             Assert.True(Row(customer).IsView);
             Assert.False(CheckNew());
-            var staff = Site.AddProduct(1, "h8a-s.com", createBy: 2);
+            var staff = Site.AddProduct(1, "test-s.com", createBy: 2);
             Assert.True(CheckNew());
             Domains().Edit(staff);
             Assert.False(CheckNew());
 
-            var other = Site.AddProduct(1, "h8a-o.com", createBy: 2);
+            var other = Site.AddProduct(1, "test-o.com", createBy: 2);
             var answer = (AlertModel)Json(Domains().IsView(true));
             Assert.True(answer.result);
             Assert.Equal("<label class='label label-success'>Đã xem</label>", answer.html);
@@ -219,28 +219,28 @@ namespace MireTec.Tests
         [Fact]
         public void A_malformed_or_taken_name_and_a_zero_price_are_refused_and_store_nothing()
         {
-            Site.AddProduct(1, "h8a-taken.com");
+            Site.AddProduct(1, "test-taken.com");
             Func<string, string, ActionResult> create = (name, price) => Domains().Create(Form("DomainName", name, "Name", "n", "AuctionPrice", price,
                 "Category", 1, "RegisterDate", "", "ExpiredDate", "", "ExpiredDate1", ""), null);
-            var bad = create("<b>h8a.com", "100");
-            Assert.Equal("Lỗi định dạng tên miền: <b>&lt;b&gt;h8a.com</b>", Error(bad));
-            Assert.Equal("<b>h8a.com", ((DomainModel)((ViewResult)bad).Model).DomainName);
-            Assert.Equal("Đã tồn tại tên miền: <b>h8a-taken.com</b>", Error(create("h8a-taken.com", "0")));
-            Assert.Equal("Vui lòng nhập giá lớn hơn 0", Error(create("h8a-new.com", "0")));
-            Assert.Equal("Lỗi xử lý thông tin!", Error(create("h8a-new.com", "abc")));
+            var bad = create("<b>test.com", "100");
+            Assert.Equal("Lỗi định dạng tên miền: <b>&lt;b&gt;test.com</b>", Error(bad));
+            Assert.Equal("<b>test.com", ((DomainModel)((ViewResult)bad).Model).DomainName);
+            Assert.Equal("Đã tồn tại tên miền: <b>test-taken.com</b>", Error(create("test-taken.com", "0")));
+            Assert.Equal("Vui lòng nhập giá lớn hơn 0", Error(create("test-new.com", "0")));
+            Assert.Equal("Lỗi xử lý thông tin!", Error(create("test-new.com", "abc")));
             Assert.Equal(1, Count("Product"));
 
             // The edit refuses the same, and saves nothing.
-            var id = Site.AddProduct(1, "h8a-edit.com");
+            var id = Site.AddProduct(1, "test-edit.com");
             Func<string, string, string> edit = (name, price) =>
             {
                 var ctl = Domains();
                 var r = (RedirectToRouteResult)ctl.Edit(Form("Id", id, "DomainName", name, "Name", "n", "AuctionPrice", price, "Category", 2), null);
                 return r.RouteValues["action"] + ":" + ctl.TempData["error"];
             };
-            Assert.Equal("Edit:Lỗi định dạng tên miền <b>h8a_edit.com</b>", edit("h8a_edit.com", "1"));
-            Assert.Equal("Edit:Tên miền đã tồn tại", edit("h8a-taken.com", "1"));
-            Assert.Equal("Edit:Vui lòng nhập giá lớn hơn 0", edit("h8a-edit.com", "0"));
+            Assert.Equal("Edit:Lỗi định dạng tên miền <b>test_edit.com</b>", edit("test_edit.com", "1"));
+            Assert.Equal("Edit:Tên miền đã tồn tại", edit("test-taken.com", "1"));
+            Assert.Equal("Edit:Vui lòng nhập giá lớn hơn 0", edit("test-edit.com", "0"));
             Assert.Equal(1, Row(id).IdCategory);
         }
 
@@ -254,30 +254,30 @@ namespace MireTec.Tests
         [Fact]
         public void A_warehouse_list_is_refused_whole_for_a_duplicate_a_malformed_or_a_taken_name()
         {
-            Stock("h8a-old.com", 1);
-            var duplicate = Batch("h8a-a.com\r\nh8a-b.com\r\nh8a-a.com ", 1);
+            Stock("test-old.com", 1);
+            var duplicate = Batch("test-a.com\r\ntest-b.com\r\ntest-a.com ", 1);
             Assert.Equal("Nhập trùng dữ liệu! Vui lòng kiểm tra lại", Error(duplicate));
             Assert.True(((DomainModel)((ViewResult)duplicate).Model).CheckCategory);
             Assert.Equal(true, ((ViewResult)duplicate).TempData["chkCategory"]);
-            Assert.Equal("Lỗi định dạng tên miền: <b>h8a_bad,\r&lt;b&gt;.com,</b>", Error(Batch("h8a-a.com\r\nh8a_bad\r\n<b>.com\r\nh8a-old.com", 1)));
-            Assert.Equal("Đã tồn tại tên miền: <b>h8a-old.com,</b>", Error(Batch("h8a-a.com\r\nh8a-old.com", 1)));
+            Assert.Equal("Lỗi định dạng tên miền: <b>test_bad,\r&lt;b&gt;.com,</b>", Error(Batch("test-a.com\r\ntest_bad\r\n<b>.com\r\ntest-old.com", 1)));
+            Assert.Equal("Đã tồn tại tên miền: <b>test-old.com,</b>", Error(Batch("test-a.com\r\ntest-old.com", 1)));
             Assert.Equal(1, Count("DomainWarehouse"));
 
             // A name is taken only within its own kind; each kind keeps its own date.
-            Assert.Equal("Other", ((RedirectToRouteResult)Batch("h8a-a.com\r\nh8a-old.com", 2)).RouteValues["action"]);
-            Batch("h8a-new.com", 1);
-            Batch("h8a-free.com", 3, "2027-03-01", "2");
+            Assert.Equal("Other", ((RedirectToRouteResult)Batch("test-a.com\r\ntest-old.com", 2)).RouteValues["action"]);
+            Batch("test-new.com", 1);
+            Batch("test-free.com", 3, "2027-03-01", "2");
             var rows = new UnitOfWork().DomainWarehouseRepository.GetDomains().ToDictionary(d => d.DomainName + d.Type);
             Assert.Equal(5, rows.Count);
-            Assert.True(rows["h8a-old.com2"].RegisterDate == null && rows["h8a-old.com2"].ExpiredDate == new DateTime(2027, 1, 1) && rows["h8a-old.com2"].CreateBy == 1);
-            Assert.True(rows["h8a-new.com1"].RegisterDate == new DateTime(2026, 12, 1) && rows["h8a-new.com1"].ExpiredDate == null);
-            Assert.True(rows["h8a-free.com3"].ExpiredDate == new DateTime(2027, 3, 1) && rows["h8a-free.com3"].Week == 2);
+            Assert.True(rows["test-old.com2"].RegisterDate == null && rows["test-old.com2"].ExpiredDate == new DateTime(2027, 1, 1) && rows["test-old.com2"].CreateBy == 1);
+            Assert.True(rows["test-new.com1"].RegisterDate == new DateTime(2026, 12, 1) && rows["test-new.com1"].ExpiredDate == null);
+            Assert.True(rows["test-free.com3"].ExpiredDate == new DateTime(2027, 3, 1) && rows["test-free.com3"].Week == 2);
         }
 
         [Fact]
         public void Toggles_answer_the_new_class_and_sort_and_placement_dates_are_stored()
         {
-            var id = Site.AddProduct(1, "h8a-t.com");
+            var id = Site.AddProduct(1, "test-t.com");
             Assert.Equal("TopType btn btn-info btn-circle", Json(Domains().TopType(id)));
             Assert.Equal("TopType btn btn-default btn-circle", Json(Domains().TopType(id)));
             Assert.Equal("IsVip btn btn-danger btn-circle", Json(Domains().IsVip(id)));
@@ -316,41 +316,41 @@ namespace MireTec.Tests
         [Fact]
         public void The_warehouse_table_searches_filters_sorts_and_pages()
         {
-            for (int i = 1; i <= 12; i++) Stock("h8a-n" + i.ToString("00") + ".com", 1, i);
-            Stock("h8a-exp.net", 2, 20, "2027-02-01");
-            var free = Stock("h8a-free.org", 3, 21, "2027-03-01", 2);
+            for (int i = 1; i <= 12; i++) Stock("test-n" + i.ToString("00") + ".com", 1, i);
+            Stock("test-exp.net", 2, 20, "2027-02-01");
+            var free = Stock("test-free.org", 3, 21, "2027-03-01", 2);
             Assert.IsType<ViewResult>(Domains().Other());
 
             var first = Table("", "", 0, 10);
             Assert.Equal(new object[] { "7", 14, 14 }, new[] { Get(first, "sEcho"), Get(first, "iTotalRecords"), Get(first, "iTotalDisplayRecords") });
-            Assert.Equal(new[] { "h8a-free.org", "h8a-exp.net", "h8a-n12.com" }, Names(first).Take(3));
+            Assert.Equal(new[] { "test-free.org", "test-exp.net", "test-n12.com" }, Names(first).Take(3));
             var row = ((IEnumerable<string[]>)Get(first, "aaData")).First();
             Assert.Contains("id='check-" + free + "'", row[0]);
             Assert.Equal(new[] { "Tên miền sắp tự do", "", "T2/03/2027" }, row.Skip(2).Take(3));
             Assert.Contains("data-id='" + free + "'", row[5]);
-            Assert.Equal(new[] { "h8a-n04.com", "h8a-n03.com", "h8a-n02.com", "h8a-n01.com" }, Names(Table("", "", 10, 10)));
+            Assert.Equal(new[] { "test-n04.com", "test-n03.com", "test-n02.com", "test-n01.com" }, Names(Table("", "", 10, 10)));
 
             var search = Table("n1", "", 0, 10);
-            Assert.Equal(new[] { "h8a-n12.com", "h8a-n11.com", "h8a-n10.com" }, Names(search));
+            Assert.Equal(new[] { "test-n12.com", "test-n11.com", "test-n10.com" }, Names(search));
             Assert.Equal(3, Get(search, "iTotalDisplayRecords"));
-            Assert.Equal(new[] { "h8a-free.org", "h8a-exp.net" }, Names(Table("/2027", "", 0, 10)));
+            Assert.Equal(new[] { "test-free.org", "test-exp.net" }, Names(Table("/2027", "", 0, 10)));
             var kind = Table("", "2", 0, 10);
-            Assert.Equal(new[] { "h8a-exp.net" }, Names(kind));
+            Assert.Equal(new[] { "test-exp.net" }, Names(kind));
             Assert.Equal(1, Get(kind, "iTotalRecords"));
 
-            Assert.Equal(new[] { "h8a-exp.net", "h8a-free.org", "h8a-n01.com" }, Names(Table("", "", 0, 3, 1, "asc")));
-            Assert.Equal(new[] { "h8a-n11.com", "h8a-n10.com" }, Names(Table("", "", 1, 2, 1, "desc")));
-            Assert.Equal(new[] { "h8a-free.org", "h8a-exp.net" }, Names(Table("", "", 0, 2, 2, "desc")));
+            Assert.Equal(new[] { "test-exp.net", "test-free.org", "test-n01.com" }, Names(Table("", "", 0, 3, 1, "asc")));
+            Assert.Equal(new[] { "test-n11.com", "test-n10.com" }, Names(Table("", "", 1, 2, 1, "desc")));
+            Assert.Equal(new[] { "test-free.org", "test-exp.net" }, Names(Table("", "", 0, 2, 2, "desc")));
         }
 
         [Fact]
         public void Warehouse_entries_are_edited_and_deleted_alone_by_a_checked_list_and_with_their_image()
         {
-            var a = Stock("h8a-a.com", 1);
-            var b = Stock("h8a-b.com", 1);
-            var c = Stock("h8a-c.com", 1);
-            var d = Stock("h8a-d.com", 2, 0, "2027-01-01");
-            var e = Stock("h8a-e.com", 2, 0, "2027-01-01");
+            var a = Stock("test-a.com", 1);
+            var b = Stock("test-b.com", 1);
+            var c = Stock("test-c.com", 1);
+            var d = Stock("test-d.com", 2, 0, "2027-01-01");
+            var e = Stock("test-e.com", 2, 0, "2027-01-01");
             Assert.Equal(a, ((DomainWarehouse)((ViewResult)Domains().EditOther(a)).Model).Id);
             Assert.IsType<HttpNotFoundResult>(Domains().EditOther(9999));
 
@@ -360,13 +360,13 @@ namespace MireTec.Tests
                 var r = (RedirectToRouteResult)ctl.EditOther(Form("Id", id, "DomainName", name, "Name", "Kho sửa", "RegisterDate", "2026-11-11", "ExpiredDate", "2027-05-05"));
                 return r.RouteValues["action"] + ":" + ctl.TempData["error"];
             };
-            Assert.Equal("EditOther:Lỗi định dạng tên miền <b>h8a a.com</b>", edit(a, "h8a a.com"));
-            Assert.Equal("EditOther:Tên miền đã tồn tại", edit(a, "h8a-b.com"));
-            Assert.Equal("h8a-a.com", Entry(a).DomainName);
-            Assert.Equal("Other:", edit(a, "h8a-d.com"));
-            Assert.Equal("Other:", edit(d, "h8a-d2.com"));
-            Assert.True(Entry(a).DomainName == "h8a-d.com" && Entry(a).RegisterDate == new DateTime(2026, 11, 11) && Entry(a).ExpiredDate == null && Entry(a).UpdateBy == 1);
-            Assert.True(Entry(d).DomainName == "h8a-d2.com" && Entry(d).ExpiredDate == new DateTime(2027, 5, 5) && Entry(d).RegisterDate == null);
+            Assert.Equal("EditOther:Lỗi định dạng tên miền <b>test a.com</b>", edit(a, "test a.com"));
+            Assert.Equal("EditOther:Tên miền đã tồn tại", edit(a, "test-b.com"));
+            Assert.Equal("test-a.com", Entry(a).DomainName);
+            Assert.Equal("Other:", edit(a, "test-d.com"));
+            Assert.Equal("Other:", edit(d, "test-d2.com"));
+            Assert.True(Entry(a).DomainName == "test-d.com" && Entry(a).RegisterDate == new DateTime(2026, 11, 11) && Entry(a).ExpiredDate == null && Entry(a).UpdateBy == 1);
+            Assert.True(Entry(d).DomainName == "test-d2.com" && Entry(d).ExpiredDate == new DateTime(2027, 5, 5) && Entry(d).RegisterDate == null);
 
             var alone = (AlertModel)Json(Domains().DeleteDomain(b));
             Assert.True(alone.result);
@@ -392,8 +392,8 @@ namespace MireTec.Tests
         [Fact]
         public void The_offers_on_one_domain_are_listed_for_its_details_page()
         {
-            var id = Site.AddProduct(1, "h8a-x.com");
-            var other = Site.AddProduct(1, "h8a-y.com");
+            var id = Site.AddProduct(1, "test-x.com");
+            var other = Site.AddProduct(1, "test-y.com");
             Site.Sql("INSERT INTO \"Customer\" (\"Id\", \"Name\") VALUES (1, 'An <b>'), (2, 'Binh')");
             Site.Sql("INSERT INTO \"OrderDomainList\" (\"IdProduct\", \"IdCustomer\", \"RegOrder\", \"OrderPrice\") VALUES " +
                 "(@p0, 1, '2026-12-01', 950000), (@p0, 2, '2026-12-05', 1200000), (@p1, 2, '2026-12-06', 5)", id, other);

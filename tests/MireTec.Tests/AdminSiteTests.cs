@@ -14,8 +14,8 @@ using Xunit;
 namespace MireTec.Tests
 {
     /// <summary>
-    /// The admin jobs A3 to A8: staff users, members, news, product types, adverts and the site
-    /// modules, with the uploaded images and files in the test's own folder.
+    /// The admin staff users, members, news, product types, adverts and the site modules, with
+    /// the uploaded images and files in the test's own folder.
     /// </summary>
     [Collection("Site")]
     public class AdminSiteTests : IDisposable
@@ -62,8 +62,8 @@ namespace MireTec.Tests
 
         private static FormCollection UserForm(string username, string email)
         {
-            return new FormCollection { { "Username", username }, { "Password", "h7pass" }, { "FirstName", "Nguyễn" }, { "LastName", "An" },
-                { "Email", email }, { "Address", "Hà Nội" }, { "PhoneNo", "0900" }, { "Company", "h7" }, { "Role", "2" } };
+            return new FormCollection { { "Username", username }, { "Password", "testpass" }, { "FirstName", "Nguyễn" }, { "LastName", "An" },
+                { "Email", email }, { "Address", "Hà Nội" }, { "PhoneNo", "0900" }, { "Company", "test" }, { "Role", "2" } };
         }
 
         [Fact]
@@ -85,13 +85,13 @@ namespace MireTec.Tests
             var roles = (IEnumerable<Role>)((ViewResult)web.Setup(new UserController()).Create()).ViewBag.RoleList;
             Assert.Equal(new[] { 2 }, roles.Select(r => r.RoleId));
 
-            var created = (AlertModel)web.Setup(new UserController()).Create(UserForm("h7-user", "h7@tenmien.local")).Data;
+            var created = (AlertModel)web.Setup(new UserController()).Create(UserForm("test-user", "test@tenmien.local")).Data;
             Assert.True(created.result);
-            var id = (int)Value("SELECT \"Id\" FROM \"User\" WHERE \"Username\" = 'h7-user'");
-            Assert.Equal(Command.EncryptString("h7pass"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = @p0", id));
+            var id = (int)Value("SELECT \"Id\" FROM \"User\" WHERE \"Username\" = 'test-user'");
+            Assert.Equal(Command.EncryptString("testpass"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = @p0", id));
             Assert.Equal(2, Value("SELECT \"RoleId\" FROM \"User\" WHERE \"Id\" = @p0", id));
 
-            Assert.Equal("Username đã tồn tại", ((AlertModel)web.Setup(new UserController()).Create(UserForm("h7-user", "other@x")).Data).alert);
+            Assert.Equal("Username đã tồn tại", ((AlertModel)web.Setup(new UserController()).Create(UserForm("test-user", "other@x")).Data).alert);
             Assert.Equal("Địa chỉ Email đã tồn tại", ((AlertModel)web.Setup(new UserController()).Create(UserForm("other", "admin@tenmien.local")).Data).alert);
             Assert.Equal(2L, Value("SELECT count(*) FROM \"User\""));
 
@@ -102,11 +102,11 @@ namespace MireTec.Tests
             Assert.Equal("Địa chỉ Email đã tồn tại", ((AlertModel)web.Setup(new UserController()).Edit(edit).Data).alert);
             Assert.Equal("Nguyễn", Value("SELECT \"FirstName\" FROM \"User\" WHERE \"Id\" = @p0", id));
 
-            edit["Email"] = "h7-new@tenmien.local";
+            edit["Email"] = "test-new@tenmien.local";
             Assert.True(((AlertModel)web.Setup(new UserController()).Edit(edit).Data).result);
             Assert.Equal("Trần", Value("SELECT \"FirstName\" FROM \"User\" WHERE \"Id\" = @p0", id));
-            Assert.Equal("h7-new@tenmien.local", Value("SELECT \"Email\" FROM \"User\" WHERE \"Id\" = @p0", id));
-            Assert.Equal(Command.EncryptString("h7pass"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = @p0", id));
+            Assert.Equal("test-new@tenmien.local", Value("SELECT \"Email\" FROM \"User\" WHERE \"Id\" = @p0", id));
+            Assert.Equal(Command.EncryptString("testpass"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = @p0", id));
         }
 
         [Fact]
@@ -119,19 +119,19 @@ namespace MireTec.Tests
             Assert.True(((AlertModel)web.Setup(new UserController()).Info(form).Data).result);
             Assert.Equal("boss@tenmien.local", Value("SELECT \"Email\" FROM \"User\" WHERE \"Id\" = 1"));
 
-            var wrong = (ViewResult)web.Setup(new UserController()).ChangePassword(new FormCollection { { "oldPass", "wrong" }, { "newPass", "h7new" } });
+            var wrong = (ViewResult)web.Setup(new UserController()).ChangePassword(new FormCollection { { "oldPass", "wrong" }, { "newPass", "testnew" } });
             Assert.Equal("Mật khẩu hiện tại không đúng hoặc không chính xác vui lòng nhập chính xác!", wrong.TempData["error"]);
             Assert.Equal(Command.EncryptString("admin123"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = 1"));
 
-            var right = (ViewResult)web.Setup(new UserController()).ChangePassword(new FormCollection { { "oldPass", "admin123" }, { "newPass", "h7new" } });
+            var right = (ViewResult)web.Setup(new UserController()).ChangePassword(new FormCollection { { "oldPass", "admin123" }, { "newPass", "testnew" } });
             Assert.Equal("Mật khẩu đã được thay đổi thành công!", right.TempData["success"]);
-            Assert.Equal(Command.EncryptString("h7new"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = 1"));
+            Assert.Equal(Command.EncryptString("testnew"), Value("SELECT \"Password\" FROM \"User\" WHERE \"Id\" = 1"));
         }
 
         [Fact]
         public void User_Active_toggles_and_Delete_refuses_oneself()
         {
-            var id = (int)Value("INSERT INTO \"User\" (\"Username\", \"Email\", \"RoleId\", \"IsActive\") VALUES ('h7-user', 'h7@x', 2, true) RETURNING \"Id\"");
+            var id = (int)Value("INSERT INTO \"User\" (\"Username\", \"Email\", \"RoleId\", \"IsActive\") VALUES ('test-user', 'test@x', 2, true) RETURNING \"Id\"");
             Assert.Equal("status btn btn-circle btn-default", ((JsonResult)web.Setup(new UserController()).Active(id)).Data);
             Assert.Equal("status btn btn-circle btn-success", ((JsonResult)web.Setup(new UserController()).Active(id)).Data);
 
@@ -145,11 +145,11 @@ namespace MireTec.Tests
         [Fact]
         public void Member_Active_sets_the_join_date_only_at_the_first_activation()
         {
-            var id = (int)Value("INSERT INTO \"Customer\" (\"Name\", \"Email\", \"Active\") VALUES ('h7-member', 'm@x', false) RETURNING \"Id\"");
-            var unset = (int)Value("INSERT INTO \"Customer\" (\"Name\", \"Email\") VALUES ('h7-unset', 'u@x') RETURNING \"Id\"");
-            Value("INSERT INTO \"Product\" (\"Name\", \"Type\", \"IdCustomer\") VALUES ('h7.com', 1, @p0)", id);
+            var id = (int)Value("INSERT INTO \"Customer\" (\"Name\", \"Email\", \"Active\") VALUES ('test-member', 'm@x', false) RETURNING \"Id\"");
+            var unset = (int)Value("INSERT INTO \"Customer\" (\"Name\", \"Email\") VALUES ('test-unset', 'u@x') RETURNING \"Id\"");
+            Value("INSERT INTO \"Product\" (\"Name\", \"Type\", \"IdCustomer\") VALUES ('test.com', 1, @p0)", id);
             Assert.Equal(2, ((IEnumerable<Customer>)((ViewResult)web.Setup(new MemberController()).Index()).Model).Count());
-            Assert.Equal("h7.com", ((Customer)((ViewResult)web.Setup(new MemberController()).Details(id)).Model).Products.Single().Name);
+            Assert.Equal("test.com", ((Customer)((ViewResult)web.Setup(new MemberController()).Details(id)).Model).Products.Single().Name);
 
             var first = (AlertModel)((JsonResult)web.Setup(new MemberController()).Active(id)).Data;
             var joined = (DateTime)Value("SELECT \"DateJoin\" FROM \"Customer\" WHERE \"Id\" = @p0", id);
@@ -179,35 +179,35 @@ namespace MireTec.Tests
             var offered = (IEnumerable<NewsCategory>)((ViewResult)web.Setup(new NewsController()).Create()).ViewBag.NewsCategories;
             Assert.Equal(new[] { 38 }, offered.Single(c => c.Id == 1).Children.Select(c => c.Id));
 
-            web.Files.Add(Png("h7 ảnh.png"));
-            web.Files.Add(new FakeFile("h7-doc.txt", new byte[] { 65 }));
-            web.Setup(new NewsController()).Create(new News { IdCategory = 2, Name = "h7-tin" }, web.Files);
+            web.Files.Add(Png("test ảnh.png"));
+            web.Files.Add(new FakeFile("test-doc.txt", new byte[] { 65 }));
+            web.Setup(new NewsController()).Create(new News { IdCategory = 2, Name = "test-tin" }, web.Files);
             var news = new UnitOfWork().NewsRepository.GetNews(2).Single();
             Assert.True(news.Active);
             Assert.Equal(3, Copies("Images/news/", news.Image));
-            Assert.True(File.Exists(InFolder("Files/news/" + news.Id + "/h7-doc.txt")));
+            Assert.True(File.Exists(InFolder("Files/news/" + news.Id + "/test-doc.txt")));
             Assert.Empty(((IEnumerable<News>)((ViewResult)web.Setup(new NewsController()).Index(1)).Model));
 
             var first = news.Image;
-            web.Files[0] = Png("h7-b.png");
-            web.Files[1] = new FakeFile("h7-doc2.txt", new byte[] { 66 });
-            web.Setup(new NewsController()).Edit(new News { Id = news.Id, IdCategory = 1, Name = "h7-sửa", Image = first, AttachedFile = "h7-doc.txt", Active = true, DateCreate = news.DateCreate }, web.Files);
+            web.Files[0] = Png("test-b.png");
+            web.Files[1] = new FakeFile("test-doc2.txt", new byte[] { 66 });
+            web.Setup(new NewsController()).Edit(new News { Id = news.Id, IdCategory = 1, Name = "test-sửa", Image = first, AttachedFile = "test-doc.txt", Active = true, DateCreate = news.DateCreate }, web.Files);
             news = new UnitOfWork().NewsRepository.GetNewsByID(news.Id);
-            Assert.Equal(new object[] { 1, "h7-sửa", "h7-doc2.txt", true }, new object[] { news.IdCategory, news.Name, news.AttachedFile, news.Active });
+            Assert.Equal(new object[] { 1, "test-sửa", "test-doc2.txt", true }, new object[] { news.IdCategory, news.Name, news.AttachedFile, news.Active });
             Assert.Equal(0, Copies("Images/news/", first));
-            Assert.False(File.Exists(InFolder("Files/news/" + news.Id + "/h7-doc.txt")));
+            Assert.False(File.Exists(InFolder("Files/news/" + news.Id + "/test-doc.txt")));
             Assert.Equal(3, Copies("Images/news/", news.Image));
 
             Assert.Equal(true, ((JsonResult)web.Setup(new NewsController()).Delete(news.Id)).Data);
             Assert.Equal(0, Copies("Images/news/", news.Image));
-            Assert.False(File.Exists(InFolder("Files/news/" + news.Id + "/h7-doc2.txt")));
+            Assert.False(File.Exists(InFolder("Files/news/" + news.Id + "/test-doc2.txt")));
             Assert.Equal(0L, Value("SELECT count(*) FROM \"News\""));
         }
 
         [Fact]
         public void News_Active_and_IsHot_toggle_their_buttons()
         {
-            var id = (int)Value("INSERT INTO \"News\" (\"Name\", \"IdCategory\", \"Active\") VALUES ('h7', 1, true) RETURNING \"Id\"");
+            var id = (int)Value("INSERT INTO \"News\" (\"Name\", \"IdCategory\", \"Active\") VALUES ('test', 1, true) RETURNING \"Id\"");
             Assert.Equal("status btn btn-circle btn-default", ((JsonResult)web.Setup(new NewsController()).Active(id)).Data);
             Assert.Equal("IsHot btn btn-circle btn-warning", ((JsonResult)web.Setup(new NewsController()).IsHot(id)).Data);
             Assert.Equal("IsHot btn btn-circle btn-default", ((JsonResult)web.Setup(new NewsController()).IsHot(id)).Data);
@@ -216,14 +216,14 @@ namespace MireTec.Tests
         [Fact]
         public void ProductType_is_created_renamed_toggled_and_not_deleted_while_it_has_products()
         {
-            web.Setup(new ProductTypeController()).Create(new FormCollection { { "Name", "h7-loại" } });
-            var id = (int)Value("SELECT \"Id\" FROM \"ProductType\" WHERE \"Name\" = 'h7-loại' AND \"Active\"");
-            Assert.Equal(true, web.Setup(new ProductTypeController()).UpdateName(new FormCollection { { "name", "Name" }, { "value", "h7-mới" }, { "pk", id.ToString() } }).Data);
-            Assert.Equal("h7-mới", Value("SELECT \"Name\" FROM \"ProductType\" WHERE \"Id\" = @p0", id));
+            web.Setup(new ProductTypeController()).Create(new FormCollection { { "Name", "test-loại" } });
+            var id = (int)Value("SELECT \"Id\" FROM \"ProductType\" WHERE \"Name\" = 'test-loại' AND \"Active\"");
+            Assert.Equal(true, web.Setup(new ProductTypeController()).UpdateName(new FormCollection { { "name", "Name" }, { "value", "test-mới" }, { "pk", id.ToString() } }).Data);
+            Assert.Equal("test-mới", Value("SELECT \"Name\" FROM \"ProductType\" WHERE \"Id\" = @p0", id));
             Assert.Equal("status btn btn-circle btn-default", ((JsonResult)web.Setup(new ProductTypeController()).Active(id)).Data);
             Assert.Equal("status btn btn-circle btn-success", ((JsonResult)web.Setup(new ProductTypeController()).Active(id)).Data);
 
-            Value("INSERT INTO \"Product\" (\"Name\", \"Type\") VALUES ('h7.com', @p0)", id);
+            Value("INSERT INTO \"Product\" (\"Name\", \"Type\") VALUES ('test.com', @p0)", id);
             var refused = (AlertModel)((JsonResult)web.Setup(new ProductTypeController()).Delete(id)).Data;
             Assert.Equal("Vui lòng xóa hết sản phẩm thuộc loại sản phẩm này", refused.alert);
             Assert.Equal(1L, Value("SELECT count(*) FROM \"ProductType\" WHERE \"Id\" = @p0", id));
@@ -236,9 +236,9 @@ namespace MireTec.Tests
         [Fact]
         public void SliderPartner_Create_Edit_and_Delete_an_advert_with_its_image()
         {
-            var form = new FormCollection { { "Title", "h7-qc" }, { "Link", "http://h7/" }, { "Caption", "" }, { "Category", "2" },
+            var form = new FormCollection { { "Title", "test-qc" }, { "Link", "http://test/" }, { "Caption", "" }, { "Category", "2" },
                 { "DatePost", "2024-01-02" }, { "DateExpire", "2099-02-03" } };
-            web.Files.Add(Png("h7.png"));
+            web.Files.Add(Png("test.png"));
             web.Setup(new SliderPartnerController()).Create(form, web.Files[0]);
             var advert = new UnitOfWork().SliderPartnerRepository.GetSliderPartners().Single();
             Assert.Equal(new DateTime(2099, 2, 3), advert.DateExpire);
@@ -252,7 +252,7 @@ namespace MireTec.Tests
 
             form["Id"] = advert.Id.ToString();
             form["Category"] = "3";
-            web.Files[0] = Png("h7-b.png");
+            web.Files[0] = Png("test-b.png");
             web.Setup(new SliderPartnerController()).Edit(form, web.Files[0]);
             var edited = new UnitOfWork().SliderPartnerRepository.GetSliderPartnerByID(advert.Id);
             Assert.Equal(3, edited.Position);
@@ -273,7 +273,7 @@ namespace MireTec.Tests
             Assert.True(((AlertModel)web.Setup(new ModuleController()).UpdateWidth(new FormCollection { { "name", "Width" }, { "value", "200" }, { "pk", "10" } }).Data).result);
             web.Setup(new ModuleController()).UpdateHeight(new FormCollection { { "name", "Height" }, { "value", "50" }, { "pk", "10" } });
 
-            web.Files.Add(Png("h7-logo.png"));
+            web.Files.Add(Png("test-logo.png"));
             web.Files.Add(new FakeFile("", new byte[0]));
             var form = new FormCollection { { "Logo", "" }, { "Banner", "" }, { "ColorMenu", "#aa3300" } };
             var model = (ConfigModel)((ViewResult)web.Setup(new ModuleController()).LogoBanner(form, web.Files)).Model;
@@ -288,7 +288,7 @@ namespace MireTec.Tests
                 }
             }
 
-            web.Files[0] = Png("h7-logo2.png");
+            web.Files[0] = Png("test-logo2.png");
             form["Logo"] = model.Logo;
             var second = (ConfigModel)((ViewResult)web.Setup(new ModuleController()).LogoBanner(form, web.Files)).Model;
             Assert.Equal(0, Copies("Images/Logo/", model.Logo));

@@ -48,7 +48,7 @@ namespace MireTec.Tests
         private static AlertModel answer;
 
         // Posts the sale form as the page's script does; gives the message left in TempData.
-        private static string Post(Web web, string domain, string email, string password, string type = "1", string name = "h5 rao bán")
+        private static string Post(Web web, string domain, string email, string password, string type = "1", string name = "test rao bán")
         {
             web.Form.Clear();
             web.Form.Add(new System.Collections.Specialized.NameValueCollection {
@@ -95,11 +95,11 @@ namespace MireTec.Tests
         public void AddQuestion_stores_a_category_2_news_row_with_the_success_message()
         {
             var controller = new Web().Setup(new TipController());
-            var result = (RedirectToRouteResult)controller.AddQuestion("h5 Làm sao chuyển tên miền?");
+            var result = (RedirectToRouteResult)controller.AddQuestion("test Làm sao chuyển tên miền?");
             Assert.Equal("Index", result.RouteValues["action"]);
             Assert.Equal("hoi-dap", result.RouteValues["name"]);
             Assert.StartsWith("Đăng câu hỏi thành công", (string)controller.TempData["success"]);
-            Assert.Equal(2, Convert.ToInt32(Site.Sql("SELECT \"IdCategory\" FROM \"News\" WHERE \"Name\" = 'h5 Làm sao chuyển tên miền?'")));
+            Assert.Equal(2, Convert.ToInt32(Site.Sql("SELECT \"IdCategory\" FROM \"News\" WHERE \"Name\" = 'test Làm sao chuyển tên miền?'")));
         }
 
         [Fact]
@@ -137,13 +137,13 @@ namespace MireTec.Tests
                 Assert.Equal(4, ((IEnumerable<Category>)form.ViewBag.Categories).Count());
                 Assert.Equal(3, ((IEnumerable<Province>)form.ViewBag.Province).Count());
 
-                Assert.StartsWith("Bạn đã Đăng Tin đồng thời Đăng Ký", Post(web, "h5-moi.com", "h5-moi@tenmien.local", "matkhau"));
-                var code = (string)Site.Sql("SELECT \"IdCustomer\" FROM \"Customer\" WHERE \"Email\" = 'h5-moi@tenmien.local' AND \"Active\" = false AND \"DateJoin\" IS NULL");
+                Assert.StartsWith("Bạn đã Đăng Tin đồng thời Đăng Ký", Post(web, "test-moi.com", "test-moi@tenmien.local", "matkhau"));
+                var code = (string)Site.Sql("SELECT \"IdCustomer\" FROM \"Customer\" WHERE \"Email\" = 'test-moi@tenmien.local' AND \"Active\" = false AND \"DateJoin\" IS NULL");
                 Assert.Equal(Command.EncryptString("matkhau"), Site.Sql("SELECT \"Password\" FROM \"Customer\" WHERE \"IdCustomer\" = @p0", code));
-                Assert.Equal(code, Site.Sql("SELECT c.\"IdCustomer\" FROM \"Product\" p JOIN \"Customer\" c ON c.\"Id\" = p.\"IdCustomer\" WHERE p.\"DomainName\" = 'h5-moi.com' AND p.\"Price\" = 1000000 AND p.\"AuctionPrice\" = 500000 AND p.\"OrderExpiredDate\" = '2030-12-31'"));
+                Assert.Equal(code, Site.Sql("SELECT c.\"IdCustomer\" FROM \"Product\" p JOIN \"Customer\" c ON c.\"Id\" = p.\"IdCustomer\" WHERE p.\"DomainName\" = 'test-moi.com' AND p.\"Price\" = 1000000 AND p.\"AuctionPrice\" = 500000 AND p.\"OrderExpiredDate\" = '2030-12-31'"));
 
                 var message = Assert.Single(mail.Messages());
-                Assert.Contains("h5-moi@tenmien.local", message);
+                Assert.Contains("test-moi@tenmien.local", message);
                 Assert.Contains("/Customer/Active?code=" + code, StartTests.Body(message));
             }
         }
@@ -151,39 +151,39 @@ namespace MireTec.Tests
         [Fact]
         public void Customerlogin_lets_a_signed_in_an_active_and_a_not_yet_active_customer_post()
         {
-            AddCustomer("h5-active@tenmien.local", "matkhau", true, true);
-            AddCustomer("h5-new@tenmien.local", "matkhau", false, false);
+            AddCustomer("test-active@tenmien.local", "matkhau", true, true);
+            AddCustomer("test-new@tenmien.local", "matkhau", false, false);
             var web = new Web();
 
-            Assert.Equal("Bạn đã đăng tin thành công.", Post(web, "h5-a.com", "h5-active@tenmien.local", "matkhau"));
+            Assert.Equal("Bạn đã đăng tin thành công.", Post(web, "test-a.com", "test-active@tenmien.local", "matkhau"));
             var customer = (Customer)web.Session["Customer"];
-            Assert.Equal("h5-active@tenmien.local", customer.Email);
+            Assert.Equal("test-active@tenmien.local", customer.Email);
             // Signed in, the next post needs no e-mail.
-            Assert.Equal("Bạn đã đăng tin thành công.", Post(web, "h5-b.com", "", ""));
+            Assert.Equal("Bạn đã đăng tin thành công.", Post(web, "test-b.com", "", ""));
             Assert.Equal(2L, Site.Sql("SELECT count(*) FROM \"Product\" WHERE \"IdCustomer\" = @p0", customer.Id));
 
             var other = new Web();
-            Assert.Equal("Bạn đã đăng tin thành công.", Post(other, "h5-c.com", "h5-new@tenmien.local", "matkhau"));
-            Assert.Equal("h5-new@tenmien.local", ((Customer)other.Session["Customer"]).Email);
+            Assert.Equal("Bạn đã đăng tin thành công.", Post(other, "test-c.com", "test-new@tenmien.local", "matkhau"));
+            Assert.Equal("test-new@tenmien.local", ((Customer)other.Session["Customer"]).Email);
             Assert.Equal(3, Count("Product"));
         }
 
         [Fact]
         public void Customerlogin_refuses_a_second_post_before_activation_a_locked_customer_and_a_wrong_password()
         {
-            AddCustomer("h5-new@tenmien.local", "matkhau", false, false);
-            AddCustomer("h5-locked@tenmien.local", "matkhau", false, true);
-            Site.Sql("INSERT INTO \"Product\" (\"DomainName\", \"Type\", \"IdCustomer\") SELECT 'h5-old.com', 1, \"Id\" FROM \"Customer\" WHERE \"Email\" = 'h5-new@tenmien.local'");
+            AddCustomer("test-new@tenmien.local", "matkhau", false, false);
+            AddCustomer("test-locked@tenmien.local", "matkhau", false, true);
+            Site.Sql("INSERT INTO \"Product\" (\"DomainName\", \"Type\", \"IdCustomer\") SELECT 'test-old.com', 1, \"Id\" FROM \"Customer\" WHERE \"Email\" = 'test-new@tenmien.local'");
             var web = new Web();
 
-            Assert.Equal("Tài khoản của bạn chưa kích hoạt chỉ được phép đăng 1 bài ở mục đăng tin nhanh", Post(web, "h5-a.com", "h5-new@tenmien.local", "matkhau"));
-            Assert.Equal("Tài khoản bạn đã bị khóa, hiện tại không thể đăng tin được", Post(web, "h5-a.com", "h5-locked@tenmien.local", "matkhau"));
-            Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "h5-a.com", "h5-locked@tenmien.local", "sai"));
+            Assert.Equal("Tài khoản của bạn chưa kích hoạt chỉ được phép đăng 1 bài ở mục đăng tin nhanh", Post(web, "test-a.com", "test-new@tenmien.local", "matkhau"));
+            Assert.Equal("Tài khoản bạn đã bị khóa, hiện tại không thể đăng tin được", Post(web, "test-a.com", "test-locked@tenmien.local", "matkhau"));
+            Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "test-a.com", "test-locked@tenmien.local", "sai"));
             Assert.False(answer.result);
             // A session whose customer is no longer stored as it was signs in by e-mail again.
-            web.Session["Customer"] = new Customer { Id = 99, Name = "h5-gone", Email = "h5-gone@tenmien.local", Active = true, DateJoin = DateTime.Now };
-            Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "h5-a.com", "h5-new@tenmien.local", "sai"));
-            Assert.Equal("h5-gone", ((Customer)web.Session["Customer"]).Name);
+            web.Session["Customer"] = new Customer { Id = 99, Name = "test-gone", Email = "test-gone@tenmien.local", Active = true, DateJoin = DateTime.Now };
+            Assert.Equal("Email hoặc mật khẩu bạn nhập không đúng, vui lòng kiểm tra lại", Post(web, "test-a.com", "test-new@tenmien.local", "sai"));
+            Assert.Equal("test-gone", ((Customer)web.Session["Customer"]).Name);
             web.Session.Remove("Customer");
             Assert.Equal(1, Count("Product"));
             Assert.Equal(2, Count("Customer"));
@@ -193,9 +193,9 @@ namespace MireTec.Tests
         [Fact]
         public void Customer_Active_activates_a_new_customer_once_and_refuses_an_unknown_code_and_a_locked_customer()
         {
-            AddCustomer("h5-new@tenmien.local", "matkhau", false, false);
-            AddCustomer("h5-locked@tenmien.local", "matkhau", false, true);
-            Site.Sql("INSERT INTO \"Product\" (\"DomainName\", \"Type\", \"IdCustomer\") SELECT 'h5-old.com', 1, \"Id\" FROM \"Customer\" WHERE \"Email\" = 'h5-new@tenmien.local'");
+            AddCustomer("test-new@tenmien.local", "matkhau", false, false);
+            AddCustomer("test-locked@tenmien.local", "matkhau", false, true);
+            Site.Sql("INSERT INTO \"Product\" (\"DomainName\", \"Type\", \"IdCustomer\") SELECT 'test-old.com', 1, \"Id\" FROM \"Customer\" WHERE \"Email\" = 'test-new@tenmien.local'");
             Func<string, string> code = email => (string)Site.Sql("SELECT \"IdCustomer\" FROM \"Customer\" WHERE \"Email\" = @p0", email);
             // Follows the mail's link; gives the kind of message that the home page shows.
             Func<string, string> activate = c =>
@@ -205,27 +205,27 @@ namespace MireTec.Tests
                 return controller.TempData.ContainsKey("notice") ? "notice" : "error";
             };
 
-            Assert.Equal("notice", activate(code("h5-new@tenmien.local")));
-            Assert.Equal(1L, Site.Sql("SELECT count(*) FROM \"Customer\" WHERE \"Email\" = 'h5-new@tenmien.local' AND \"Active\" AND \"DateJoin\" IS NOT NULL"));
-            Assert.Equal("Bạn đã đăng tin thành công.", Post(new Web(), "h5-a.com", "h5-new@tenmien.local", "matkhau"));
-            Assert.Equal("error", activate(code("h5-new@tenmien.local")));
+            Assert.Equal("notice", activate(code("test-new@tenmien.local")));
+            Assert.Equal(1L, Site.Sql("SELECT count(*) FROM \"Customer\" WHERE \"Email\" = 'test-new@tenmien.local' AND \"Active\" AND \"DateJoin\" IS NOT NULL"));
+            Assert.Equal("Bạn đã đăng tin thành công.", Post(new Web(), "test-a.com", "test-new@tenmien.local", "matkhau"));
+            Assert.Equal("error", activate(code("test-new@tenmien.local")));
             Assert.Equal("error", activate("khong-co-ma-nay"));
-            Assert.Equal("error", activate(code("h5-locked@tenmien.local")));
-            Assert.Equal(false, Site.Sql("SELECT \"Active\" FROM \"Customer\" WHERE \"Email\" = 'h5-locked@tenmien.local'"));
+            Assert.Equal("error", activate(code("test-locked@tenmien.local")));
+            Assert.Equal(false, Site.Sql("SELECT \"Active\" FROM \"Customer\" WHERE \"Email\" = 'test-locked@tenmien.local'"));
         }
 
         [Fact]
         public void CustomerAddDomain_refuses_a_posted_domain_an_empty_field_and_a_malformed_name()
         {
-            AddProduct("h5 cũ", "h5-cu.com", 1);
-            AddProduct("h5 web", "h5-web.com", 3);
+            AddProduct("test cũ", "test-cu.com", 1);
+            AddProduct("test web", "test-web.com", 3);
             var web = new Web();
 
-            Assert.Equal("Tên miền bạn đã được đăng từ trước, vui lòng đăng tên miền khác", Post(web, "h5-cu.com", "h5-x@tenmien.local", "matkhau"));
-            Assert.Equal("Đã tồn tại tên trang web: <b>h5-web.com</b>", Post(web, "h5-web.com", "h5-x@tenmien.local", "matkhau", "3"));
-            Assert.Equal("Lỗi thêm thông tin. Vui lòng nhập đầy đủ thông tin!", Post(web, "h5-x.com", "h5-x@tenmien.local", "matkhau", name: ""));
-            Assert.Equal("Vui lòng nhập đầy đủ thông tin!", Post(web, "h5-x.com", "h5-x@tenmien.local", ""));
-            Assert.Equal("Lỗi định dạng tên miền!", Post(web, "h5 x", "h5-x@tenmien.local", "matkhau"));
+            Assert.Equal("Tên miền bạn đã được đăng từ trước, vui lòng đăng tên miền khác", Post(web, "test-cu.com", "test-x@tenmien.local", "matkhau"));
+            Assert.Equal("Đã tồn tại tên trang web: <b>test-web.com</b>", Post(web, "test-web.com", "test-x@tenmien.local", "matkhau", "3"));
+            Assert.Equal("Lỗi thêm thông tin. Vui lòng nhập đầy đủ thông tin!", Post(web, "test-x.com", "test-x@tenmien.local", "matkhau", name: ""));
+            Assert.Equal("Vui lòng nhập đầy đủ thông tin!", Post(web, "test-x.com", "test-x@tenmien.local", ""));
+            Assert.Equal("Lỗi định dạng tên miền!", Post(web, "test x", "test-x@tenmien.local", "matkhau"));
             Assert.Equal(2, Count("Product"));
             Assert.Equal(0, Count("Customer"));
         }
@@ -235,9 +235,9 @@ namespace MireTec.Tests
         {
             var web = new Web();
             var controller = web.Setup(new DomainController());
-            var result = (RedirectToRouteResult)controller.AddDrafts(new Product { DomainName = "h5-nhap.com" });
+            var result = (RedirectToRouteResult)controller.AddDrafts(new Product { DomainName = "test-nhap.com" });
             Assert.Equal("Home", result.RouteValues["controller"]);
-            Assert.Equal("h5-nhap.com", ((Product)web.Session["DomainDrafts"]).DomainName);
+            Assert.Equal("test-nhap.com", ((Product)web.Session["DomainDrafts"]).DomainName);
             Assert.Equal("Hãy đăng ký thành viên để đăng bán tên miền của bạn", controller.TempData["notice"]);
         }
     }
